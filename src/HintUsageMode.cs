@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// What a hint request does with the hint supply.
+/// </summary>
+public enum HintUsageMode
+{
+	FREE,
+	CONSUME,
+	FALLTHROUGH,
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Told when an option changes.
+/// </summary>
+public interface IOptionListener
+{
+	void OnOptionChange ();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Reset when the profile is reset.
+/// </summary>
+public interface IProfileDependent
+{
+	void ProfileReset ();
+}

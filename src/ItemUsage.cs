@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Result of trying to use an item: WrongState, WrongItem or Accepted.
+/// </summary>
+public enum ItemUsage
+{
+	WrongState,
+	WrongItem,
+	Accepted
+}

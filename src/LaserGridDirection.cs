@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Compass direction on the laser grid.
+/// </summary>
+public enum LaserGridDirection
+{
+	North,
+	South,
+	East,
+	West,
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+	// OnGUITextImage extends OnGUIText to display an image with the text.
+	// The image can be above or below the text.
+
+
+public enum OnGUITextImagePlacement { RIGHT, BELOW }
+
+
+
+/// <summary>
+/// Draws the image beside or under the translated text; with no image set it lays out exactly like
+/// the text alone.
+/// </summary>
+public class OnGUITextImage : OnGUIText
+{
+	public OnGUITextImagePlacement m_placement;
+
+	public Texture Image { get; set; }
+	
+	protected override void OnGUI()
+	{
+		if (!Visible)
+			return;
+
+		GUI.matrix = SystemGUI.AdjustedMatrix;
+		
+		GUILayout.BeginArea(m_rect);
+
+		// Leading flexible space pushes content down; together with the trailing one it centres
+		// the block vertically.
+		if (!m_alignToTop)
+			GUILayout.FlexibleSpace();
+	
+		if (m_placement == OnGUITextImagePlacement.RIGHT && Image != null)
+		{
+			// Flexible space on both sides centres the image horizontally within the area.
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			GUILayout.Label(Image);
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+		}
+
+		GUILayout.Label(Text, m_skin == null ? m_style : m_skin.GetStyle(m_styleInSkin));
+		
+		if (m_placement == OnGUITextImagePlacement.BELOW && Image != null)
+		{
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			GUILayout.Label(Image);
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+		}
+	
+		GUILayout.FlexibleSpace();
+		GUILayout.EndArea();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Image placement relative to the text.
+/// </summary>
+public enum OnGUITextImagePlacement
+{
+	ABOVE,
+	BELOW,
+}

@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+[RequireComponent(typeof(MetaState))]
+public class PandoraOrb : MonoBehaviour
+{
+	protected const string m_endgameVar = "orb_isEndgame";
+
+	protected const string m_destructVar = "arkDestructing";
+
+	protected const string m_postBombVar = "Visited_bomb_cutscene";
+
+	protected const string m_postBombOneShotFiredVar = "orb_escapeSequence";
+
+	protected const string m_activatedCountVar = "orb_active_count";
+
+	protected const string m_deactivatedCountVar = "orb_deactivated_count";
+
+	public string m_activatedVar;
+
+	public string m_deactivatedVar;
+
+	public SpriteAnimation m_electricEffect;
+
+	public PandoraOrbGlow m_additiveGlow;
+
+	public AudioClip m_orbActivateSfx;
+
+	public AudioClip m_orbDeactivateSfx;
+
+	protected void Start()
+	{
+		MetaState component = base.GetComponent<MetaState>();
+		// State 1 means this orb is activated.
+		bool flag = component.State == 1;
+		if (!flag)
+		{
+			this.m_additiveGlow.gameObject.active = false;
+			this.m_electricEffect.gameObject.active = false;
+		}
+		if (!StateManager.GetBool("arkDestructing"))
+		{
+			this.m_electricEffect.gameObject.active = false;
+		}
+		else
+		{
+			this.m_additiveGlow.Double();
+		}
+		// An orb can be clicked only while its state differs from the phase: inactive orbs before
+		// the endgame, active ones during it. Otherwise it goes to layer 2, the layer clicked orbs
+		// are moved to.
+		if (flag && !StateManager.GetBool("orb_isEndgame") || !flag && StateManager.GetBool("orb_isEndgame"))
+		{
+			Layer.SetLayerRecursive(base.gameObject, 2);
+		}
+		// Replays the post-final sequence on entering the scene after the bomb cutscene until its
+		// one-shot flag is set.
+		if (StateManager.GetBool("Visited_bomb_cutscene") && !StateManager.GetBool("orb_escapeSequence"))
+		{
+			PandoraOrbActions.PlayPostFinalDeactivation();
+		}
+	}
+
+	protected void OnMetaStateChange()
+	{
+	}
+
+	/// <summary>
+	/// During the endgame a click deactivates the orb; before it, a click activates it. Either way
+	/// the orb leaves input via layer 2 so it can't be counted twice.
+	/// </summary>
+	protected void OnInputUp(Vector2 position)
+	{
+		if (StateManager.GetBool("orb_isEndgame"))
+		{
+			Layer.SetLayerRecursive(base.gameObject, 2);
+			StateManager.Set("orb_deactivated_count", StateManager.GetInt("orb_deactivated_count") + 1);
+			StateManager.Set(this.m_deactivatedVar, true);
+			int num = StateManager.GetInt("orb_deactivated_count");
+			// On the tenth deactivation the current node name is saved.
+			if (num == 10)
+			{
+				StateManager.Set("orb_savedLocation", Node.CurrentNode.NodeName );
+			}
+			// Counts are 1-based and the action arrays 0-based: the tenth deactivation plays index
+			// 9.
+			PandoraOrbActions.PlayDeactivation(num - 1);
+			this.Disable();
+		}
+		else
+		{
+			StateManager.Set("orb_foundAny", true);
+			Layer.SetLayerRecursive(base.gameObject, 2);
+			StateManager.Set("orb_active_count", StateManager.GetInt("orb_active_count") + 1);
+			StateManager.Set(this.m_activatedVar, true);
+			int num = StateManager.GetInt("orb_active_count");
+			// Activations 1 to 8 play their own queues, the ninth branches on the ring, and any
+			// later one plays the final activation.
+			if (num < 9)
+			{
+				PandoraOrbActions.PlayActivation(num - 1);
+			}
+			else if (num == 9)
+			{
+				if (StateManager.GetBool("quest_has_ring"))
+				{
+					PandoraOrbActions.PlayRing();
+				}
+				else
+				{
+					PandoraOrbActions.PlayNoRing();
+				}
+			}
+			else
+			{
+				PandoraOrbActions.PlayFinalActivation();
+			}
+			base.StartCoroutine(this.Enable());
+		}
+	}
+
+	protected IEnumerator Enable()
+	{
+		AudioManager.PlaySFX(this.m_orbActivateSfx);
+		// Fades to white, switches the glow on while the screen is covered, then fades back.
+		yield return FullscreenFader.FadeCustom(1f, 0.2f, Color.white);
+		this.m_additiveGlow.gameObject.active = true;
+		if (StateManager.GetBool("arkDestructing"))
+		{
+			this.m_additiveGlow.Double();
+			this.m_electricEffect.gameObject.active = true;
+		}
+		yield return FullscreenFader.FadeCustom(0f, 1f, Color.white);
+		yield break;
+	}
+
+	protected void Disable()
+	{
+		AudioManager.PlaySFX(this.m_orbDeactivateSfx);
+		this.m_additiveGlow.gameObject.active = false;
+		this.m_electricEffect.gameObject.active = false;
+	}
+}

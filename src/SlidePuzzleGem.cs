@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SlidePuzzleGem : MonoBehaviour {
+	public SlidePuzzleColor m_color;
+}

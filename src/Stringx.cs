@@ -1,0 +1,54 @@
+using UnityEngine;
+public static class Stringx
+{
+	/// <summary>
+	/// Unknown escapes become '?', so a\qb gives a?b. A trailing lone backslash is dropped. Output
+	/// is never longer than the input.
+	/// </summary>
+	public static string InterpretEscapeStrings(string s)
+	{
+		char[] chArray = s.ToCharArray();
+		char[] trans = new char[chArray.Length];
+		bool seenBackslash = false;
+		int i = 0;
+		for (int j = 0; j < chArray.Length; j++)
+		{
+			if (seenBackslash)
+			{
+				seenBackslash = false;
+				switch (chArray[j])
+				{
+				    case 'n':
+				        trans[i] = '\n';
+				        break;
+				    case 't':
+				        trans[i] = '\t';
+				        break;
+				    case '\\':
+				        trans[i] = '\\';
+				        break;
+				    case '\'':
+				        trans[i] = '\'';
+				        break;
+				    case '"':
+				        trans[i] = '"';
+				        break;
+				    default:
+				        trans[i] = '?';
+				        break;
+				}
+				i++;
+			}
+			else if (chArray[j] == '\\')
+			{
+				seenBackslash = true;
+			}
+			else
+			{
+				trans[i] = chArray[j];
+				i++;
+			}
+		}
+		return new string(trans, 0, i);
+	}
+}
