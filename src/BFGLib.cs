@@ -261,7 +261,7 @@ public class BFGLib : MonoBehaviour
     {
         if (!SkippableLockout.Active())
         {
-            if (SystemGUI.GetCurrentMode() == SystemGUIMode.TITLE || SystemGUI.GetCurrentMode() == SystemGUIMode.INGAME)
+            if (SystemGUI.GetCurrentMode() == SystemGUIMode.MAIN || SystemGUI.GetCurrentMode() == SystemGUIMode.INGAME)
             {
                 Book.ResetAndHide();
                 HintStatus.ResetStatus();

@@ -83,7 +83,7 @@ public class FakeOrb : MonoBehaviour
         ho.animation.Play();
         yield return new WaitForSeconds(ho.animation.clip.length);
         float startTime = Time.time;
-        Vector3 startPosition = ho.transform.position;
+        Vector3 startPosition = ho.transform.localPosition;
         while (Time.time < startTime + FlyAwayTime)
         {
             float t = Mathfx.Cerp01(0, 1, (Time.time - startTime) / FlyAwayTime);

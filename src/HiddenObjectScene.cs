@@ -167,7 +167,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 		{
 			m_requiredObjects[i].ChosenIndex = choiceList.Count;
 			choiceList.Add(m_requiredObjects[i]);
-			requiredPrettyNames.Add(m_requiredObjects[i].PrettyName);
+			requiredPrettyNames.Add(LocalText.Get(m_requiredObjects[i].PrettyName));
 		}
 		
 		// A fixed seed makes both shuffles repeat identically across sessions, which keeps the

@@ -28,6 +28,7 @@ public class InteractIcon : MonoBehaviour {
 
 	protected void Update( )
 	{
+		bool fading = m_fadeIn || m_fadeOut;
 		if(m_fadeOut)
 		{
 			if(m_currentAlpha > m_targetAlpha)
@@ -56,8 +57,8 @@ public class InteractIcon : MonoBehaviour {
 			}
 		}
 		
-		// The material is written only while a fade is active.
-		if(m_fadeIn || m_fadeOut)
+		// The material is written only while a fade is active, the frame it snaps to its target included.
+		if(fading)
 		{
 			renderer.material.color = new Color(1.0f, 1.0f, 1.0f, m_currentAlpha) * 0.5f;
 		}

@@ -171,8 +171,8 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
             if(found == null) {
                 negativelist.Add(m_displayList[i]);
                 // Keeps the last slot filled after a removal; 0 when everything fits.
-                if(ScrollOffset + m_itemGraphicSlots.Length > m_displayList.Count) {
-                    ScrollOffset = m_displayList.Count - m_itemGraphicSlots.Length;
+                if(ScrollOffset + m_itemGraphicSlots.Length > m_displayList.Count - negativelist.Count) {
+                    ScrollOffset = m_displayList.Count - negativelist.Count - m_itemGraphicSlots.Length;
                     if(ScrollOffset < 0) {
                         ScrollOffset = 0;
                     }

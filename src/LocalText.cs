@@ -56,7 +56,7 @@ public class LocalText : MonoBehaviour
     public static void RequestReload()
     {
         // Throws if no LocalText has run Awake yet, because m_instance is only set there.
-        if (m_instance.m_mode != LocalizationMode.Disable)
+        if (m_instance.m_mode != LocalizationMode.Off)
             LoadText();
         else
             Debug.LogError("Dictionary can't be reloaded because localization is disabled");
@@ -131,7 +131,7 @@ public class LocalText : MonoBehaviour
     public static string Get(string key)
     {
         // Disabled mode returns keys without ever loading the dictionary.
-        if (m_instance.m_mode == LocalizationMode.Disable) return key;
+        if (m_instance.m_mode == LocalizationMode.Off) return key;
 
         if (TextDictionary.ContainsKey(key))
             return TextDictionary[key];

@@ -6,7 +6,7 @@ using UnityEngine;
 /// Any object with this component shows its presentation in the 2D world and hides the
 /// mouse cursor to simulate that the mouse is locked out.
 /// </summary>
-public class LockoutIndicator : MonoBehaviour {
+public class LockoutIndicator : MonoBehaviour, ILockoutWatcher {
 	/// <summary>
 	/// Show and Hide check m_showing, so repeated calls change the cursor and renderer only once.
 	/// </summary>
@@ -35,4 +35,9 @@ public class LockoutIndicator : MonoBehaviour {
 
 		renderer.enabled = false;
 	}
+
+	public void OnLockoutEnable() { Show(); }
+	public void OnLockoutDisable() { Hide(); }
+	protected void Awake() { SkippableLockout.RegisterWatcher(this); }
+	protected void OnDestroy() { SkippableLockout.DeregisterWatcher(this); }
 }

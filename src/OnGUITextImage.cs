@@ -1,10 +1,7 @@
 using UnityEngine;
 
 	// OnGUITextImage extends OnGUIText to display an image with the text.
-	// The image can be above or below the text.
-
-
-public enum OnGUITextImagePlacement { RIGHT, BELOW }
+	// The image can be beside or below the text.
 
 
 

@@ -5,6 +5,6 @@ using UnityEngine;
 /// </summary>
 public enum OnGUITextImagePlacement
 {
-	ABOVE,
+	RIGHT,
 	BELOW,
 }

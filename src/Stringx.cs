@@ -5,7 +5,7 @@ public static class Stringx
 	/// Unknown escapes become '?', so a\qb gives a?b. A trailing lone backslash is dropped. Output
 	/// is never longer than the input.
 	/// </summary>
-	public static string InterpretEscapeStrings(string s)
+	public static string InterpretEscapeStrings(this string s)
 	{
 		char[] chArray = s.ToCharArray();
 		char[] trans = new char[chArray.Length];

@@ -431,10 +431,10 @@ public class SystemGUI : MonoBehaviour
 		// The GUI slides 10 units down as it fades out (fade param 0) and settles at 1.
 		GUI.matrix = Matrix4x4.TRS(Vector3.up*10f*(1f - s_guiFadeParam), Quaternion.identity, Vector3.one) * AdjustedMatrix; 
 		
-		// This runs every frame: any state with no profiles forces the create-profile dialog, and
+		// This runs every frame: any other state with no profiles forces the create-profile dialog, and
 		// a main menu with no selected profile switches straight to the profile list, with no
 		// fade.
-		if (ProfileManager.Profiles.Length== 0) {
+		if (ProfileManager.Profiles.Length== 0 && CurrentMode != SystemGUIMode.MAKENEW) {
 			OpenMakeNewDialog();
 		}
 		else if (ProfileToLoad == null && CurrentMode == SystemGUIMode.MAIN) {
