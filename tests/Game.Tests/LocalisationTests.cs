@@ -1,0 +1,160 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LocalisationTests : GameTest
+{
+	const string Keys = "greeting\npopup_hi\nsub_1\nShell\nLamp\ntwo\\nlines";
+
+	public LocalisationTests()
+	{
+		Application.dataPath = Path.Combine(DataPath, "Assets");
+		Directory.CreateDirectory(Path.Combine(Application.dataPath, "TextAssets"));
+		Dictionary("Local", "Hello", "Hi there", "Mind the step", "Seashell", "Oil lamp", "Tab\\there");
+	}
+
+
+	[Fact]
+	public void TesterScreenListsAndShowsPopupsSubtitlesAndObjectLabelsInTheSystemLanguage()
+	{
+		LocalTextTester tester = null;
+		HiddenObjectLabel label = null;
+		Player.Load(() =>
+		{
+			Text(LocalizationMode.Development);
+			Object.Instantiate(Player.Prefab(() => new GameObject(" Summary Display", typeof(MeshCollider))));
+			PopupMessageDisplay popups = PopupDisplay();
+			Subtitles subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
+			subtitles.m_subtitleBacking = new GameObject("Backing", typeof(MeshRenderer));
+			subtitles.m_characters = new SubtitleCharacter[0];
+			subtitles.guiskin = ScriptableObject.CreateInstance<GUISkin>();
+			subtitles.m_styleInSkin = "subtitle";
+			subtitles.m_subtitleTransitionTime = 0.1f;
+			label = new GameObject("Label").AddComponent<HiddenObjectLabel>();
+			new GameObject("Text", typeof(TextMesh)).transform.parent = label.transform;
+
+			tester = new GameObject("Tester").AddComponent<LocalTextTester>();
+			PopupMessage popup = ScriptableObject.CreateInstance<PopupMessage>();
+			popup.key = "popup_hi";
+			tester.m_popups = new[] { popup };
+			SubtitledAudio voice = ScriptableObject.CreateInstance<SubtitledAudio>();
+			voice.lines = new[] { new SubtitleLine { text = "sub_1", startTime = 0f, endTime = 3f } };
+			tester.m_subtitles = new[] { voice };
+			tester.m_hoKeys = new[] { new HOSceneKeys { keys = new[] { "Shell", "Lamp", "Shell" } } };
+			tester.m_hoLabel = label;
+		});
+		Player.Step(2);
+		Assert.Contains("[Hi there]", Player.Screen);
+		Player.Click("Hi there");
+		Player.Step(2);
+		Assert.Contains("Hi there", Player.Screen);
+
+		Player.Click("Subtitles");
+		Player.Click("Mind the step");
+		Player.Step(3);
+		Assert.Contains("Mind the step", Player.Screen);
+
+		Player.Click("Objects");
+		Player.Step(2);
+		Assert.Equal(new[] { "[Seashell]", "[Oil lamp]" }, Player.Screen.FindAll(s => s == "[Seashell]" || s == "[Oil lamp]").ToArray());
+		Player.Click("Seashell");
+		Player.Step(2);
+		Assert.Equal("Seashell (2)", label.GetComponentInChildren<TextMesh>().text);
+		Player.Click("Next");
+		Player.Step(2);
+		Assert.Equal("Oil lamp", label.GetComponentInChildren<TextMesh>().text);
+
+		// The filter narrows the list; Reload reads the changed dictionary.
+		Player.Type("Sea");
+		Player.Step(2);
+		Assert.DoesNotContain("[Oil lamp]", Player.Screen);
+		Dictionary("Local", "Hello", "Hi there", "Mind the step", "Sea shell", "Oil lamp", "");
+		Player.Click("Reload");
+		Player.Step(2);
+		Assert.Contains("[Sea shell]", Player.Screen);
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void KeysGiveTheirValuesWithEscapesAndMissingKeysShowAsSuch()
+	{
+		LocalText text = Text(LocalizationMode.On);
+		Assert.Equal("Hello", LocalText.Get("greeting"));
+		Assert.Equal("Tab\there", LocalText.Get("two\nlines"));
+		Assert.Equal("<key not found>", LocalText.Get("nothing"));
+		text.m_mode = LocalizationMode.Development;
+		Assert.Equal("nothing", LocalText.Get("nothing"));
+		Assert.Equal("Hello", LocalText.Get("greeting"));
+
+		// Off: keys come back as they are, and nothing can be reloaded.
+		text.m_mode = LocalizationMode.Off;
+		Dictionary("Local", "Bonjour");
+		Assert.Equal("greeting", LocalText.Get("greeting"));
+		LocalText.RequestReload();
+		Assert.Contains("Error: Dictionary can't be reloaded because localization is disabled", Player.Log);
+		text.m_mode = LocalizationMode.On;
+		Assert.Equal("Hello", LocalText.Get("greeting"));
+		LocalText.RequestReload();
+		Assert.Equal("Bonjour", LocalText.Get("greeting"));
+	}
+
+	[Theory]
+	[InlineData(SystemLanguage.French, "Salut", false)]
+	[InlineData(SystemLanguage.German, "Hello", true)]
+	[InlineData(SystemLanguage.English, "Hello", false)]
+	public void TheSystemLanguageChoosesTheDictionaryAndEnglishIsTheFallback(SystemLanguage language, string greeting, bool fellBack)
+	{
+		Dictionary("FR", "Salut");
+		Application.systemLanguage = language;
+		Text(LocalizationMode.On);
+		Assert.Equal(greeting, LocalText.Get("greeting"));
+		Assert.Equal(fellBack, Player.Log.Contains("Error: Attempting fallback to English dictionary..."));
+	}
+
+	[Fact]
+	public void WithoutAnyDictionaryEveryKeyIsMissing()
+	{
+		File.Delete(Path.Combine(Application.dataPath, "TextAssets", "Local Dictionary.txt"));
+		Text(LocalizationMode.On);
+		Assert.Equal("<key not found>", LocalText.Get("greeting"));
+		Assert.Contains(Player.Log, l => l.StartsWith("Error: Fallback failed:"));
+	}
+
+	[Theory]
+	[InlineData("a\\qb", "a?b")]
+	[InlineData("end\\", "end")]
+	[InlineData("\\\\ \\' \\\" \\t \\n", "\\ ' \" \t \n")]
+	public void EscapesAreInterpreted(string raw, string interpreted)
+	{
+		Assert.Equal(interpreted, raw.InterpretEscapeStrings());
+	}
+
+	static LocalText Text(LocalizationMode mode)
+	{
+		LocalText text = MakeLocalText(mode);
+		text.m_keysFile = new TextAsset("Local Keys", Keys);
+		return text;
+	}
+
+	static void Dictionary(string language, params string[] values)
+	{
+		File.WriteAllLines(Path.Combine(Application.dataPath, "TextAssets", language + " Dictionary.txt"), values);
+	}
+
+	/// <summary>The popup display of the in-game GUI: its text, backdrop and continue sprites.</summary>
+	static PopupMessageDisplay PopupDisplay()
+	{
+		GameObject go = new GameObject("Popup");
+		OnGUITextImage text = go.AddComponent<OnGUITextImage>();
+		Sprite backdrop = new GameObject("Backdrop", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<Sprite>();
+		Sprite next = new GameObject("Continue", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<Sprite>();
+		PopupMessageDisplay display = go.AddComponent<PopupMessageDisplay>();
+		display.text = text;
+		display.m_backdropSprite = backdrop;
+		display.m_backdropSpriteUV = MakeFrame("backdrop", 64, 64);
+		display.m_continueSprite = next;
+		display.m_continueSpriteUV = MakeFrame("continue", 16, 16);
+		display.m_emitters = new ParticleEmitter[0];
+		return display;
+	}
+}
