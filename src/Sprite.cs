@@ -169,34 +169,34 @@ public class Sprite : MonoBehaviour
 		float inFrom = (fadeOut || m_spriteUV == null) ? 0f : renderer.material.color.a;
 		if (fadeOut)
 		{
-			float outFrom = renderer.material.color.a;
-			float startTime = Time.time;
-			while (Time.time < startTime + phase)
+			yield return StartCoroutine(Fade(renderer.material.color.a, 0f, phase, fade));
+			if (fade != m_fadeCount)
 			{
-				SetAlpha(Mathf.Lerp(outFrom, 0f, (Time.time - startTime) / phase));
-				yield return null;
-				if (fade != m_fadeCount)
-				{
-					yield break;
-				}
+				yield break;
 			}
 		}
 		m_spriteUV = spriteUV;
 		SyncWithAtlas();
 		if (fadeIn)
 		{
-			float startTime = Time.time;
-			while (Time.time < startTime + phase)
+			yield return StartCoroutine(Fade(inFrom, m_fullAlpha, phase, fade));
+			if (fade != m_fadeCount)
 			{
-				SetAlpha(Mathf.Lerp(inFrom, m_fullAlpha, (Time.time - startTime) / phase));
-				yield return null;
-				if (fade != m_fadeCount)
-				{
-					yield break;
-				}
+				yield break;
 			}
 		}
 		SetAlpha(m_fullAlpha);
 		m_fading = false;
+	}
+	
+	// Lerps the alpha over the seconds, stopping early once a newer fade has begun.
+	protected IEnumerator Fade(float from, float to, float seconds, int fade)
+	{
+		float startTime = Time.time;
+		while (Time.time < startTime + seconds && fade == m_fadeCount)
+		{
+			SetAlpha(Mathf.Lerp(from, to, (Time.time - startTime) / seconds));
+			yield return null;
+		}
 	}
 }
