@@ -203,18 +203,20 @@ public static class FirstScene
 	{
 		GameObject root = Kept("In-Game GUI");
 		root.AddComponent<HintStatus>();
+		root.AddComponent<CompletionFanfare>().m_soundEffect = new AudioClip("Fanfare", 2f);
 
 		GameObject menu = Box(Child(root, "Menu Button", new Vector3(-462, 334, -1), typeof(MeshRenderer)), 100, 100);
 		menu.AddComponent<Button3D>();
 		menu.AddComponent<MenuButton>();
 
-		GameObject skip = Box(Child(root, "Skip Button", new Vector3(462, -334, -1)), 100, 100);
+		// In front of the Skippable Lockout (z -8), which takes every other touch while it is on.
+		GameObject skip = Box(Child(root, "Skip Button", new Vector3(462, -334, -9)), 100, 100);
 		SpriteOn(skip, null);
 		skip.AddComponent<SkipButton>().m_spriteUV = Frame("skip", 100, 100);
 
 		GameObject back = Box(Child(root, "Back Button", new Vector3(0, -334, -1)), 100, 100);
 		SpriteOn(back, Frame("back", 100, 100));
-		back.AddComponent<BackButton>().m_labelSprite = SpriteOn(Child(back, "Label", Vector3.zero), null);
+		back.AddComponent<BackButton>().m_labelSprite = SpriteOn(Child(back, "Label", Vector3.zero), Frame("back label", 100, 30));
 
 		Subtitles subtitles = Child(root, "Subtitles", Vector3.zero).AddComponent<Subtitles>();
 		subtitles.m_characters = new SubtitleCharacter[0];
@@ -223,7 +225,7 @@ public static class FirstScene
 		subtitles.m_styleInSkin = "label";
 		subtitles.m_subtitleTextRect = new Rect(112, 650, 800, 100);
 		subtitles.m_bookJacob = SpriteOn(Child(root, "Book Companion", new Vector3(-400, -300, -1)), null).gameObject;
-		subtitles.m_bookJacob.AddComponent<SpriteAnimation>();
+		subtitles.m_bookJacob.AddComponent<SpriteAnimation>().m_sequence = Sequence("companion talking", 4, 100, 100);
 
 		GameObject popup = Box(Child(root, "Popup Message", new Vector3(0, 0, -6)), 1024, 768);
 		PopupMessageDisplay display = popup.AddComponent<PopupMessageDisplay>();
@@ -248,9 +250,7 @@ public static class FirstScene
 		hint.m_labelSprite = SpriteOn(Child(go, "Label", new Vector3(0, -40, 0)), null);
 		hint.m_hintLabel = Frame("hint", 80, 20);
 		hint.m_skipLabel = Frame("skip", 80, 20);
-		hint.m_buttonAnimation = ScriptableObject.CreateInstance<SpriteSequence>();
-		hint.m_buttonAnimation.sprites = new SpriteUV[11];
-		for (int i = 0; i < 11; i++) hint.m_buttonAnimation.sprites[i] = Frame("hint fill " + i, 100, 100);
+		hint.m_buttonAnimation = Sequence("hint fill", 11, 100, 100);
 		hint.m_fullParticles = Child(go, "Full Particles", Vector3.zero, typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
 		hint.m_surfaceParticles = Child(go, "Surface Particles", Vector3.zero, typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
 		hint.m_minSurfacePosition = -40;
@@ -261,12 +261,14 @@ public static class FirstScene
 	static void BookOn(GameObject root)
 	{
 		GameObject button = Box(Child(root, "Book Button", new Vector3(-462, -334, -1)), 100, 100);
+		button.AddComponent<Button3D>();
 		BookButton bookButton = button.AddComponent<BookButton>();
 		bookButton.m_bookIconSprite = SpriteOn(button, null);
 		bookButton.m_bookGlowSprite = SpriteOn(Child(button, "Glow", Vector3.zero), null);
 		bookButton.m_brokenBookSprite = Frame("broken book", 100, 100);
 		bookButton.m_fixedBookSprite = Frame("book", 100, 100);
 		bookButton.m_bookAnimation = bookButton.m_bookGlowSprite.gameObject.AddComponent<SpriteAnimation>();
+		bookButton.m_bookAnimation.m_sequence = Sequence("book glow", 3, 100, 100);
 		BookPulser pulser = button.AddComponent<BookPulser>();
 		pulser.m_screenSprite = SpriteOn(Child(root, "Book Pulse", new Vector3(0, 0, -2)), Frame("pulse", 1024, 768));
 		pulser.m_glowSprite = bookButton.m_bookGlowSprite;
@@ -285,7 +287,9 @@ public static class FirstScene
 		book.m_clueItems = Child(page, "Clues", Vector3.zero);
 		book.m_flowerItems = Child(page, "Flowers", Vector3.zero);
 		book.m_hintElements = Child(book.m_mapItems, "Hint", Vector3.zero);
-		book.m_hintText = Child(book.m_hintElements, "Hint Text", Vector3.zero).AddComponent<OnGUIText>();
+		// Shown by the GameGUIItem on it, as the game's HUD texts are.
+		book.m_hintText = Child(book.m_hintElements, "Hint Text", Vector3.zero, typeof(GameGUIItem)).AddComponent<OnGUIText>();
+		book.m_hintText.m_isInBook = true;
 		book.m_mapBubble = SpriteOn(Child(book.m_mapItems, "Bubble", Vector3.zero), null);
 		book.m_mapBubbleDefaultUV = Frame("bubble", 60, 60);
 		book.m_journalPageData = new JournalPageData[0];
@@ -315,13 +319,16 @@ public static class FirstScene
 		return button;
 	}
 
-	/// <summary>The inventory tab along the bottom of the screen, with no items of its own.</summary>
+	/// <summary>The inventory tab along the bottom of the screen, with no items of its own; its label is
+	/// the button that raises and lowers it (the tab starts m_retractDistance below where it is put).</summary>
 	static void InventoryOn(GameObject root)
 	{
-		GameObject tab = Child(root, "Inventory Tab", new Vector3(0, -330, -1));
-		InventoryTab inventoryTab = tab.AddComponent<InventoryTab>();
+		GameObject tab = Child(root, "Inventory Tab", new Vector3(0, -270, -1));
+		GameObject label = Box(Child(tab, "Label", new Vector3(250, 20, 0)), 120, 30);
+		label.AddComponent<Button3D>();
+		InventoryTab inventoryTab = label.AddComponent<InventoryTab>();
 		inventoryTab.m_tabParent = tab.transform;
-		inventoryTab.m_labelSprite = SpriteOn(Box(Child(tab, "Label", new Vector3(0, 40, 0)), 120, 30), null);
+		inventoryTab.m_labelSprite = SpriteOn(label, null);
 		inventoryTab.m_inventoryLabelUV = Frame("inventory", 120, 30);
 		inventoryTab.m_closeLabelUV = Frame("close", 120, 30);
 		inventoryTab.m_guiskin = ScriptableObject.CreateInstance<GUISkin>();
@@ -369,6 +376,15 @@ public static class FirstScene
 		Sprite sprite = go.AddComponent<Sprite>();
 		sprite.m_spriteUV = frame;
 		return sprite;
+	}
+
+	/// <summary>An animation of count frames of the given pixel size.</summary>
+	static SpriteSequence Sequence(string name, int count, float width, float height)
+	{
+		SpriteSequence sequence = ScriptableObject.CreateInstance<SpriteSequence>();
+		sequence.sprites = new SpriteUV[count];
+		for (int i = 0; i < count; i++) sequence.sprites[i] = Frame(name + " " + i, width, height);
+		return sequence;
 	}
 
 	/// <summary>A sprite frame of the given pixel size on its own atlas.</summary>

@@ -188,6 +188,50 @@ public class StartTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
+	[Fact]
+	public void InGameButtonsOpenTheBookByHintAndByTapRaiseTheInventoryAndSkipThroughTheLockout()
+	{
+		Start();
+		NewProfile("Ann");
+		Click("Play");
+		foreach (KeyCode key in new[] { KeyCode.C, KeyCode.H, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.Alpha2 })
+		{
+			Player.Key(key);
+			Player.Step();
+		}
+		Tap(974, 718);
+		Assert.True(Book.Open);
+		Assert.Equal(BookTab.MAP, Book.CurrentTab);
+		Assert.Contains("Find the journal in the mausoleum.", Player.Screen);
+		Tap(50, 50);
+		Assert.False(Book.Open);
+		Tap(50, 50);
+		Assert.False(Book.Open);
+		StateManager.Set("maus_1_hasBook", true);
+		Tap(50, 50);
+		Assert.True(Book.Open);
+		Tap(50, 50);
+
+		Transform tab = GameObject.Find("In-Game GUI(Clone)/Inventory Tab").transform;
+		float down = tab.position.y;
+		Tap(762, 34);
+		Assert.Equal(down + 100, tab.position.y, 3);
+		Tap(762, 134);
+		Assert.Equal(down, tab.position.y, 3);
+
+		ActionQueue queue = new GameObject("Cutscene").AddComponent<ActionQueue>();
+		WaitAction wait = queue.gameObject.AddComponent<WaitAction>();
+		wait.m_seconds = 60;
+		wait.m_log = new System.Collections.Generic.List<string>();
+		queue.MakeCritical();
+		queue.StartActionQueue();
+		Tap(974, 50);
+		Assert.Contains("skip Cutscene", wait.m_log);
+		Assert.False(SkippableLockout.Active());
+		Assert.NotNull(CompletionFanfare.Go());
+		Assert.Empty(Player.Exceptions);
+	}
+
 	// ---- helpers ----
 
 	static void Start()
@@ -201,6 +245,12 @@ public class StartTests : GameTest
 	{
 		Player.Type(name);
 		Player.Enter();
+		Player.Run(1f);
+	}
+
+	static void Tap(float x, float y)
+	{
+		Player.Tap(new Vector2(x, y));
 		Player.Run(1f);
 	}
 
