@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +97,16 @@ public class LocalisationTests : GameTest
 		Assert.Equal("Hello", LocalText.Get("greeting"));
 		LocalText.RequestReload();
 		Assert.Equal("Bonjour", LocalText.Get("greeting"));
+	}
+
+	[Fact]
+	public void TheShippedDictionaryHoldsTheKeysTheGameScreensAskFor()
+	{
+		Application.dataPath = null;
+		MakeLocalText(LocalizationMode.On).m_keysFile = Shipped("Local Keys.txt");
+		string[] keys = { NodeCompleteBadge.kTextKey, SummaryDisplay.m_continueTextKey, MapHover.m_unexploredName, SpotPuzzle.kTextKey, AmazonStoreKit.kReceiptError };
+		foreach (string key in keys.Concat(FakeHO.kNameKeys))
+			Assert.Equal(key, LocalText.Get(key));
 	}
 
 	[Theory]
