@@ -118,8 +118,7 @@ public class StartTests : GameTest
 		Start();
 		NewProfile("Ann");
 		Click("Play");
-		Player.Tap(new Vector2(50, 718));
-		Player.Run(1f);
+		Tap(50, 718);
 		Assert.Equal(new[] { "[Resume Game]", "[Options]", "[Exit to Title]" }, Player.Screen);
 		Assert.Equal(0.4f, Fader().color.a, 3);
 		Click("Resume Game");
