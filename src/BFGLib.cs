@@ -139,7 +139,7 @@ public class BFGLib : MonoBehaviour
     public static void ShowSupport()
     {
         FlurryEvent("Support");
-        string fullUrl = GetString(SUPPORT_URL);
+        string fullUrl = BFGLibSettings.SupportUrl;
         Debug.Log("BFGlib: Going to support page: " + fullUrl);
         EtceteraBinding.showWebPage(fullUrl);
     }

@@ -281,7 +281,8 @@ public class Book : MonoBehaviour, IStateListener, IProfileData {
 	///
 	
 	static public void MapAreaHovered(SpriteUV icon, string textKey) {
-		// Update resets the bubble only while this is false, and nothing shown here clears it.
+		// Update resets the bubble only while this is false; it clears the flag each frame, so the
+		// bubble keeps the area only while it is hovered.
 		s_instance.m_mapAreaActive = true;
 
 		s_instance.m_mapBubble.SetSpriteUV(icon);
@@ -717,6 +718,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData {
 	// Update is called once per frame
 	void Update () {
 		if(m_mapAreaActive) {
+			m_mapAreaActive = false;
 		} else {
 			// The bubble falls back to the default icon and empty text.
 			m_mapBubble.SetSpriteUV(m_mapBubbleDefaultUV);

@@ -8,12 +8,24 @@ using System.Collections;
 public class BookLockTalker : MonoBehaviour {
 
 	private int m_talkCount = 0;
+	// Lockouts held by lines still playing.
+	private int m_heldLockouts = 0;
 	public SubtitledAudio[] m_subtitle;
 
 	public void OnEnable ()
 	{
 		// Re-enabling restarts the lines from the first one.
 		m_talkCount = 0;
+	}
+
+	void OnDisable ()
+	{
+		// Disabling the object stops its lines' coroutines before their Subtract, so the
+		// lockouts they hold are given back here.
+		for (; m_heldLockouts > 0; m_heldLockouts--)
+		{
+			SkippableLockout.Subtract();
+		}
 	}
 	
 	void OnInputDown() 
@@ -28,13 +40,17 @@ public class BookLockTalker : MonoBehaviour {
 
 	IEnumerator ChitChat() 
 	{
-		// Lockout is held for the subtitle's duration. If the object is disabled mid-line,
-		// Subtract is never reached.
+		// Lockout is held for the subtitle's duration; OnDisable gives it back if the object is
+		// disabled mid-line.
+		int line = m_talkCount;
 		SkippableLockout.Add();
+		m_heldLockouts++;
 		Subtitles.PlaySubtitle(m_subtitle[m_talkCount]);
 		yield return new WaitForSeconds(m_subtitle[m_talkCount].Duration());
 		SkippableLockout.Subtract();
+		m_heldLockouts--;
 
-		m_talkCount++;
+		// A replay of the same line moves on to the next line only.
+		m_talkCount = line + 1;
 	}
 }

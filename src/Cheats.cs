@@ -117,7 +117,10 @@ public class Cheats : MonoBehaviour {
 				// that is, roughly swap ends. For example a 200-pixel start line needs at least
 				// 170 pixels when it ends.
 				if (currentLine.magnitude >= origLine.magnitude * 0.85f && Vector2.Angle(origLine, currentLine) >= 160) {
-					ShowCheatPanel();
+					// An open panel already holds its lockout.
+					if (!m_showCheatPanel) {
+						ShowCheatPanel();
+					}
 					// State 2 keeps the panel from reopening every frame while the fingers stay
 					// down.
 					m_touchCodeState = 2;
@@ -453,9 +456,9 @@ public class Cheats : MonoBehaviour {
 					filtered = true;	
 				}
 				
-				// A node is hidden unless one of its variables contains the filter text; a node
-				// with no variables is therefore always hidden.
-				if (!node.Vars.Exists(s => s.ToLower().Contains(m_dagVar.ToLower()))) {
+				// A node is hidden unless one of its variables contains the filter text; an empty
+				// filter hides none, not even a node with no variables.
+				if (m_dagVar.Length > 0 && !node.Vars.Exists(s => s.ToLower().Contains(m_dagVar.ToLower()))) {
 					filtered = true;
 				}
 				

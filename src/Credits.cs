@@ -161,8 +161,10 @@ public class Credits : MonoBehaviour {
 			FindNextStop();
 		}
 		
-		m_transitioning = true;
-		SceneLoader.LoadSceneThroughWhite(m_exitToLevel);
+		if (!m_transitioning) {
+			m_transitioning = true;
+			SceneLoader.LoadSceneThroughWhite(m_exitToLevel);
+		}
 	}
 
 	//**************************************************************************

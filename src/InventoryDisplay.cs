@@ -324,6 +324,10 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
         // is read.
         yield return 1;
         Vector3 start = animationActorObject.transform.position;
+        // An item out of the visible slots has no slot to fly to, so it lands where it is.
+        if(!m_animatingItemTarget.ContainsKey(item)) {
+            m_animatingItemTarget[item] = start;
+        }
         // Moves only in x and y; z is taken from the target slot.
         start.z = m_animatingItemTarget[item].z;
         float distance = (start - m_animatingItemTarget[item]).magnitude;
@@ -338,8 +342,10 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
         }
         m_animatingItemCount[item]--;
         if(m_animatingItemCount[item] == 0) {
-            // Key is removed at zero so RebuildDisplay goes back to the normal display path.
+            // Key is removed at zero so RebuildDisplay goes back to the normal display path, and
+            // the target with it, so a later flight never reads a slot that has scrolled on.
             m_animatingItemCount.Remove(item);
+            m_animatingItemTarget.Remove(item);
         }
         Destroy(animationActorObject);
         RebuildDisplay();

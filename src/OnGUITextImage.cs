@@ -20,9 +20,12 @@ public class OnGUITextImage : OnGUIText
 		if (!Visible)
 			return;
 
-		GUI.matrix = SystemGUI.AdjustedMatrix;
+		// In the book, the book's matrix and group place the area, as for OnGUIText.
+		GUI.matrix = m_isInBook ? Book.AdjustedMatrix : SystemGUI.AdjustedMatrix;
+		if (m_isInBook)
+			GUILayout.BeginArea(Book.GroupRect);
 		
-		GUILayout.BeginArea(m_rect);
+		GUILayout.BeginArea(m_isInBook ? Book.AdjustedRect(m_rect) : m_rect);
 
 		// Leading flexible space pushes content down; together with the trailing one it centres
 		// the block vertically.
@@ -52,5 +55,7 @@ public class OnGUITextImage : OnGUIText
 	
 		GUILayout.FlexibleSpace();
 		GUILayout.EndArea();
+		if (m_isInBook)
+			GUILayout.EndArea();
 	}
 }

@@ -7,9 +7,9 @@ public class SideloadSettings : ScriptableObject
 
 	[SerializeField] protected bool m_enableSideloading;
 	[SerializeField] protected string m_rootURL;
-	[SerializeField] protected string[] m_gameInitPrefabNames;
+	[SerializeField] protected string[] m_gameInitPrefabNames = new string[0];
 	[SerializeField] protected string m_gameInitBundleName;
-	[SerializeField] protected string[] m_sceneBundleNames;
+	[SerializeField] protected string[] m_sceneBundleNames = new string[0];
 
 	protected static SideloadSettings Instance {
 		get {
@@ -18,8 +18,8 @@ public class SideloadSettings : ScriptableObject
 				m_instance = Resources.Load( "Build Settings/" + kSideloadSettingsFile, typeof( SideloadSettings ) ) as SideloadSettings;
 				if( !m_instance ) {
 					Debug.LogError( "Could not find SideloadSettings in Resources! Default values used all around!" );
-					// A blank instance keeps callers working with default field values; its array
-					// fields may be null.
+					// A blank instance keeps callers working with default field values; its arrays
+					// are empty.
 					m_instance = CreateInstance< SideloadSettings >();
 				}
 			}

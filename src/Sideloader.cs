@@ -125,6 +125,20 @@ public class Sideloader : MonoBehaviour
 	{
 		bool allDataWasCached = m_instance.AllDataCached;
 
+		// A loaded bundle can't be loaded again, so what an earlier, failed run loaded is
+		// unloaded first.
+		if( m_gameInitBundle )
+		{
+			m_gameInitBundle.Unload( false );
+		}
+		foreach( AssetBundle bundle in m_bundles )
+		{
+			if( bundle )
+			{
+				bundle.Unload( false );
+			}
+		}
+
 		// -1 marks the init bundle in progress; the display adds 1, so index 0 of the sizes array
 		// is the init bundle.
 		m_currentIndex = -1;

@@ -70,7 +70,9 @@ public class Subtitles : MonoBehaviour
 	public static void HaltSubtitle ()
 	{
 		AudioManager.StopVoice ();
-		// Taking a new ticket ends any running display coroutine at its next frame.
+		// Taking a new ticket ends any running display coroutine at its next frame; the halted
+		// subtitle no longer counts as playing.
+		m_playingUntil = 0;
 		s_instance.StopDisplayingLines ();
 	}
 	

@@ -545,7 +545,7 @@ public class SystemGUI : MonoBehaviour
 		GUILayout.BeginVertical(GUILayout.Width(m_mainMenuButtonWidth));
 		GUILayout.FlexibleSpace();
 
-		if (GUILayout.Button(kBackButtonKey)) {
+		if (GUILayout.Button(LocalText.Get(kBackButtonKey))) {
 			CurrentMode = SystemGUIMode.MAIN;
 		}
 		GUILayout.EndVertical();

@@ -56,7 +56,7 @@ namespace UnityEngine
 			Application.loadedLevelName = string.Empty; Application.loadedLevel = 0;
 			Application.systemLanguage = SystemLanguage.English; Application.dataPath = null;
 			Application.internetReachability = NetworkReachability.NotReachable;
-			UnityEngine.Screen.width = 1024; UnityEngine.Screen.height = 768; Random.InitState(0); AssetBundle.s_assets.Clear();
+			UnityEngine.Screen.width = 1024; UnityEngine.Screen.height = 768; Random.InitState(0); AssetBundle.s_assets.Clear(); AssetBundle.s_loaded.Clear();
 			WWW.ServerFolder = Environment.GetEnvironmentVariable("BUNDLE_SERVER_PATH");
 			JavaClasses.Marketplace.Reset(); JavaClasses.ForcedKeyboardManager.DismissEntry(); StoreKitBinding.Reset(); Caching.CleanCache();
 			JavaClasses.BFGLibAdapter.Calls.Clear(); EtceteraBinding.Calls.Clear(); EtceteraAndroid.Calls.Clear();

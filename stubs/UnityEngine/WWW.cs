@@ -3,7 +3,8 @@
 // (WWW.ServerFolder, set by the host or from the environment variable BUNDLE_SERVER_PATH). A file
 // present there "downloads" over DownloadSeconds (progress 0..1, then isDone) into an AssetBundle
 // holding the assets the host registered for that file name (AssetBundle.Register); a missing file
-// gives an error. A loaded bundle is cached (in memory) for its address and version. The HEAD
+// gives an error. A loaded bundle is cached (in memory) for its address and version, and stays loaded
+// until Unload: loading the same file again meanwhile gives an error, as in the engine. The HEAD
 // requests Sideloader makes through System.Net.WebRequest for http/https addresses are answered by
 // the same folder (BundleServer, installed by the host before anything runs), so no outside
 // address is ever contacted.
@@ -46,7 +47,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!isDone || Caching.IsVersionCached(m_url, m_version))
+				if (!isDone)
+					return null;
+				if (m_assetBundle == null && AssetBundle.s_loaded.Contains(BundleServer.FileName(m_url)))
+					return "Cannot load cached AssetBundle. A file of the same name is already loaded from another AssetBundle.";
+				if (Caching.IsVersionCached(m_url, m_version))
 					return null;
 				if (string.IsNullOrEmpty(ServerFolder))
 					return "Couldn't connect to server";
@@ -64,6 +69,7 @@ namespace UnityEngine
 				{
 					Caching.Add(m_url, m_version);
 					m_assetBundle = new AssetBundle(BundleServer.FileName(m_url));
+					AssetBundle.s_loaded.Add(m_assetBundle.name);
 				}
 				return m_assetBundle;
 			}
@@ -73,6 +79,7 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		internal static Dictionary<string, Dictionary<string, Object>> s_assets = new Dictionary<string, Dictionary<string, Object>>();
+		internal static HashSet<string> s_loaded = new HashSet<string>();
 
 		string m_fileName;
 
@@ -88,6 +95,11 @@ namespace UnityEngine
 			if (!s_assets.ContainsKey(bundleFileName))
 				s_assets[bundleFileName] = new Dictionary<string, Object>();
 			s_assets[bundleFileName][assetName] = asset;
+		}
+
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			s_loaded.Remove(m_fileName);
 		}
 
 		public Object Load(string name, Type type)

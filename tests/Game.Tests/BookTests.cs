@@ -103,6 +103,10 @@ public class BookTests : BookSceneTest
 		talker.gameObject.active = true;
 		Tap(talker.transform.position);
 		Assert.Contains("I am broken.", Player.Screen);
+		// Disabled mid-line, it gives back the lockout.
+		talker.gameObject.active = false;
+		Player.Run(1.1f);
+		Assert.False(SkippableLockout.Active());
 	}
 
 	[Fact]
@@ -171,6 +175,11 @@ public class BookTests : BookSceneTest
 		Assert.Contains("Mausoleum", Player.Screen);
 		Tap(m_areas[1].transform.position);
 		Assert.Contains(MapHover.m_unexploredName, Player.Screen);
+		// Off the map, the bubble goes back to its default.
+		Player.MouseMove(ScreenOf(new Vector3(-450, 350, 0)));
+		Player.Step(2);
+		Assert.DoesNotContain(MapHover.m_unexploredName, Player.Screen);
+		Assert.Same(m_book.m_mapBubbleDefaultUV, m_book.m_mapBubble.GetSpriteUV());
 
 		// Once the challenge is done and the player is somewhere unmapped, both markers stay off.
 		StateManager.Set("maus_3_plateRemoved", true);

@@ -161,6 +161,35 @@ public class CheatsTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
+	[Fact]
+	public void TheThreeFingerTurnOpensThePanelOnceAndItsCloseFreesTheLockout()
+	{
+		Scene();
+		TurnThreeFingers();
+		Assert.True(Cheats.m_showCheatPanel);
+		Assert.True(SkippableLockout.Active());
+		// The same turn again, on the open panel: one close still frees the lockout.
+		TurnThreeFingers();
+		Player.Click("Close Panel");
+		Player.Step(2);
+		Assert.False(Cheats.m_showCheatPanel);
+		Assert.False(SkippableLockout.Active());
+	}
+
+	/// <summary>Two fingers and a thumb 400 pixels apart swap ends, then lift.</summary>
+	static void TurnThreeFingers()
+	{
+		Player.Touches(Finger(0, 100, 100), Finger(1, 100, 300), Finger(2, 500, 200));
+		Player.Touches(Finger(0, 500, 100), Finger(1, 500, 300), Finger(2, 100, 200));
+		Player.Touches();
+		Player.Step(4);
+	}
+
+	static Touch Finger(int id, float x, float y)
+	{
+		return new Touch(id, new Vector2(x, y), TouchPhase.Moved);
+	}
+
 	static void Scene(params string[] state)
 	{
 		DeclareState(state);

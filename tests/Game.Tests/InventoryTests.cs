@@ -68,6 +68,43 @@ public class InventoryTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
+	[Fact]
+	public void AnotherKeyScrolledOutOfViewLandsAndAUserEnabledAgainRaisesTheBar()
+	{
+		DeclareState("bool inv_eye", "bool inv_gem", "bool inv_key", "bool inv_key2");
+		InventoryItem key = Item("Key", "inv_key"), eye = Item("Eye", "inv_eye"), gem = Item("Gem", "inv_gem");
+		key.m_enablers = new[] { "inv_key", "inv_key2" };
+		Bar bar = null;
+		ActionQueue give = null;
+		EyeCatcher socket = null;
+		Player.Load(() =>
+		{
+			MakeCamera();
+			new GameObject("Lockout", typeof(SkippableLockout));
+			bar = MakeBar(key, eye, gem);
+			give = GiveItem(key, "inv_key2", new Vector3(200, 250, 0));
+			socket = MakeBox("Socket", new Vector3(200, 200, 0), 60).AddComponent<EyeCatcher>();
+		});
+		Player.Step();
+		foreach (string v in new[] { "inv_key", "inv_eye", "inv_gem" }) StateManager.Set(v, true);
+		Assert.Equal(new[] { eye.m_icon, gem.m_icon }, bar.Icons());
+
+		// The second key's slot is scrolled out: the key lands all the same.
+		give.StartActionQueue();
+		Player.Run(2f);
+		Assert.Null(GameObject.Find("Inventory Pickup Actor Key"));
+		Assert.Equal(-400f, bar.Tab.m_tabParent.position.y, 3);
+		Assert.Empty(Player.Exceptions);
+
+		// A socket disabled and enabled again still wants its eye, so the bar rises for it.
+		socket.gameObject.active = false;
+		Player.Step();
+		socket.gameObject.active = true;
+		socket.m_eyeLeft = eye;
+		Player.Run(1f);
+		Assert.Equal(-300f, bar.Tab.m_tabParent.position.y, 3);
+	}
+
 	// ---- helpers: the inventory bar as the game-init prefab has it ----
 
 	internal class Bar

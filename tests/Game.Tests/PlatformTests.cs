@@ -12,13 +12,14 @@ public class PlatformTests : GameTest
 	[Fact]
 	public void MenuAdsAnalyticsMailSupportRatingTeaserAndExitToTitleReachThePlatform()
 	{
+		Settings.Ship<BFGLibSettings>("BFGLibSettings", "m_supportUrl", "http://support.test/");
 		Title(() => new GameObject("Rating Teaser", typeof(MeshRenderer)).AddComponent<RatingTeaser>().m_skin = ScriptableObject.CreateInstance<GUISkin>());
 		Assert.Equal(new[] { "setCallbackNames( SystemGUI, ShowRatingTeaser)", "flurryEvent(Opened Main Menu)", "showAds()" }, BFGLibAdapter.Calls);
 
 		Click(SystemGUI.kOptionsKey);
 		Click(SystemGUI.kSupportKey);
 		Click(SystemGUI.kOkKey);
-		Assert.Equal(new[] { "showWebView(Support, )" }, EtceteraAndroid.Calls);
+		Assert.Equal(new[] { "showWebView(Support, http://support.test/)" }, EtceteraAndroid.Calls);
 		Assert.Equal(new[] { "hideAds()", "showAds()" }, BFGLibAdapter.Calls.Skip(3));
 
 		BFGLib.RatingOpportunity();
@@ -36,7 +37,7 @@ public class PlatformTests : GameTest
 		BFGLib.ShowMoreGames();
 		BFGLib.ShowSupport();
 		Assert.Equal(3, EtceteraBinding.Calls.Count(c => c == "showAlertWithTitleMessageAndButton(, , OK)"));
-		Assert.Equal("showWebPage()", EtceteraBinding.Calls.Last());
+		Assert.Equal("showWebPage(http://support.test/)", EtceteraBinding.Calls.Last());
 		Assert.Equal(new[] { "flurryEvent(Free Games)", "flurryEvent(Support)" }, BFGLibAdapter.Calls.Skip(10));
 
 		BFGLibAdapter.ExitToTitle(" SystemGUI");
@@ -65,15 +66,7 @@ public class PlatformTests : GameTest
 	[Fact]
 	public void DownloadScreenFetchesTheBundlesRetriesAfterAnErrorAndNodeUsesTheGameInitPrefabs()
 	{
-		string server = Path.Combine(DataPath, "server");
-		Directory.CreateDirectory(server);
-		File.WriteAllBytes(Path.Combine(server, "gameinit.unity3d"), new byte[100]);
-		File.WriteAllBytes(Path.Combine(server, "scene1.unity3d"), new byte[300]);
-		WWW.ServerFolder = null;
-		Settings.Ship<SideloadSettings>("SideloadSettings", "m_enableSideloading", true, "m_rootURL", "http://bundles.test/",
-			"m_gameInitBundleName", "gameinit.unity3d", "m_gameInitPrefabNames", new[] { "In-Game GUI" }, "m_sceneBundleNames", new[] { "scene1.unity3d" });
-		Title(null);
-		AssetBundle.Register("gameinit.unity3d", "In-Game GUI", Resources.Load("GameInitPrefabs/In-Game GUI"));
+		string server = SideloadingTitle();
 		Assert.Contains("[" + Sideloader.kInitialButton + "]", Player.Screen);
 		Assert.DoesNotContain("[" + SystemGUI.kPlayButtonKey + "]", Player.Screen);
 
@@ -94,6 +87,36 @@ public class PlatformTests : GameTest
 		Assert.Equal(FirstScene.StartScene, Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("In-Game GUI(Clone)"));
 		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void ARetryAfterASceneBundleFailedLoadsTheBundlesThatHadLoadedAgain()
+	{
+		string server = SideloadingTitle();
+		File.Delete(Path.Combine(server, "scene1.unity3d"));
+		WWW.ServerFolder = server;
+		Player.Click(Sideloader.kInitialButton);
+		Assert.True(Player.RunUntil(() => Player.Screen.Contains("[" + Sideloader.kErrorButton + "]"), 2));
+		Assert.Contains("Error: 404 Not Found", Player.Log);
+
+		File.WriteAllBytes(Path.Combine(server, "scene1.unity3d"), new byte[300]);
+		Player.Click(Sideloader.kErrorButton);
+		Assert.True(Player.RunUntil(() => Player.Screen.Contains("[" + SystemGUI.kPlayButtonKey + "]"), 2));
+	}
+
+	/// <summary>The title of a build that sideloads gameinit and scene1 from a server folder with both files, not yet reachable.</summary>
+	string SideloadingTitle()
+	{
+		string server = Path.Combine(DataPath, "server");
+		Directory.CreateDirectory(server);
+		File.WriteAllBytes(Path.Combine(server, "gameinit.unity3d"), new byte[100]);
+		File.WriteAllBytes(Path.Combine(server, "scene1.unity3d"), new byte[300]);
+		WWW.ServerFolder = null;
+		Settings.Ship<SideloadSettings>("SideloadSettings", "m_enableSideloading", true, "m_rootURL", "http://bundles.test/",
+			"m_gameInitBundleName", "gameinit.unity3d", "m_gameInitPrefabNames", new[] { "In-Game GUI" }, "m_sceneBundleNames", new[] { "scene1.unity3d" });
+		Title(null);
+		AssetBundle.Register("gameinit.unity3d", "In-Game GUI", Resources.Load("GameInitPrefabs/In-Game GUI"));
+		return server;
 	}
 
 	/// <summary>A GUI button pressed, then the menu's transition.</summary>

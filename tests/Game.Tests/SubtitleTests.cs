@@ -64,6 +64,7 @@ public class SubtitleTests : BookSceneTest
 		Subtitles.HaltSubtitle();
 		Player.Step();
 		Assert.Empty(Player.Screen);
+		Assert.False(Subtitles.IsPlaying);
 		Assert.False(GameObject.Find("AudioManager").GetComponents<AudioSource>()[2].isPlaying);
 	}
 
