@@ -4,7 +4,7 @@ using System.Collections;
 public class LaserGrid : Empress1Puzzle {
     
     /// <summary>
-    /// Lets static PlayRotateSound reach the active grid; null after OnDisable.
+    /// Lets static PlayRotateSound reach the enabled grid; set in OnEnable, null after OnDisable.
     /// </summary>
     protected static LaserGrid m_instance = null;
     
@@ -22,9 +22,12 @@ public class LaserGrid : Empress1Puzzle {
     }
     
     protected void Awake() {
-        m_instance = this;
         Active = true;
         m_currentLevelIndex = 0;
+    }
+    
+    protected void OnEnable() {
+        m_instance = this;
     }
     
     protected override void OnDisable() {

@@ -94,6 +94,10 @@ public class PuzzleTests2 : GameTest
 		});
 		Player.Run(1.5f);
 		LaserGridLevel level1 = GameObject.Find("Level1(Clone)").GetComponent<LaserGridLevel>();
+		// Disabled and enabled again, the grid still plays the taps' rotate sound.
+		GameObject grid = GameObject.Find("Grid");
+		grid.active = false;
+		grid.active = true;
 		Tap(Cell(0, 0));
 		Player.Run(0.5f);
 		Assert.False(level1.Completed);
