@@ -83,6 +83,14 @@ public class Blossomer : MonoBehaviour, IStateListener
 		}		
 	}
 	
+	protected void OnEnable()
+	{
+		// Start makes the first subscription, after saving the UVs; this makes it again after a
+		// disable.
+		if(m_savedUVs != null)
+			StateManager.Subscribe(m_blossomVar, this);
+	}
+	
 	protected void OnDisable()
 	{
 		StateManager.Unsubscribe(m_blossomVar, this);
