@@ -92,6 +92,15 @@ public class Lightning : MonoBehaviour, IStateListener {
 			bolt.renderer.material.color = Color.black;
 	}
 	
+	protected void OnEnable() {
+		// Start subscribes the first time (Subscribe ignores a repeat); this subscribes again
+		// after a disable and takes up a change made meanwhile.
+		if ( m_watchVar != string.Empty ) {
+			StateManager.Subscribe( m_watchVar, this );
+			Enabled = StateManager.GetBool( m_watchVar );
+		}
+	}
+	
 	protected void OnDisable() {
 		if ( m_watchVar != string.Empty )
 			 StateManager.Unsubscribe( m_watchVar, this );
