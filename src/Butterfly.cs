@@ -75,6 +75,7 @@ public class Butterfly : MonoBehaviour
 		
 		m_hasOldPath = false;
 		GeneratePath();
+		m_pathProgress = 0.0f;
 	}
 	
 	protected void Update() 
