@@ -7,9 +7,19 @@ public class LaserGridLaser : MonoBehaviour {
     public const float m_endOffset = 22.0f;
     
     protected LineRenderer m_lr;
+    protected Material m_endcapMaterialA;
+    protected Material m_endcapMaterialB;
     
     public void Awake() {
         m_lr = GetComponent<LineRenderer>();
+        // Each endcap gets its own material copy for Update's tint; OnDestroy releases them.
+        m_endcapMaterialA = m_endcapA.renderer.material;
+        m_endcapMaterialB = m_endcapB.renderer.material;
+    }
+    
+    protected void OnDestroy() {
+        Destroy(m_endcapMaterialA);
+        Destroy(m_endcapMaterialB);
     }
     
     /// <summary>
