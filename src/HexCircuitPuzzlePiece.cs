@@ -119,7 +119,7 @@ public class HexCircuitPuzzlePiece : MonoBehaviour
     public void OnMetaStateChange()
     {
         // State 1 makes the piece clickable and conducting; other states make it ignore input and
-        // break the flow, then power is rechecked.
+        // break the flow; either way power is rechecked.
         if (GetComponent<MetaState>().State == 1) // wrecked
         {
             Layer.SetLayerRecursive(this.gameObject, 0);
@@ -129,8 +129,8 @@ public class HexCircuitPuzzlePiece : MonoBehaviour
         {
             Layer.SetLayerRecursive(this.gameObject, 2);
             Broken = true;
-            ParentPuzzle.CheckConnections();
         }
+        ParentPuzzle.CheckConnections();
     }
     
     protected void Start()
