@@ -117,9 +117,9 @@ public class LocalText : MonoBehaviour
         // Extra lines in the longer file are ignored.
         for (int idx = 0; idx < keys.Length && idx < values.Length; ++idx)
         {
-            // The duplicate check uses the raw key while the stored key is unescaped, so escaped
-            // duplicates can still collide in Add.
-            if (!m_dictionary.ContainsKey(keys[idx]))
+            // The duplicate check uses the stored, unescaped key, so the first of two keys that
+            // unescape alike wins.
+            if (!m_dictionary.ContainsKey(Stringx.InterpretEscapeStrings(keys[idx])))
                 m_dictionary.Add(Stringx.InterpretEscapeStrings(keys[idx]), Stringx.InterpretEscapeStrings(values[idx]));
         }
     }

@@ -222,6 +222,7 @@ public class Sideloader : MonoBehaviour
 		}
 		// The handler is called even on error, passing the error string so the caller can stop.
 		resultHandler( www.assetBundle, www.error );
+		www.Dispose();
 	}
 
 	protected enum LoadingState {

@@ -39,6 +39,9 @@ namespace UnityEngine
 			return new WWW(url, version);
 		}
 
+		// Frees the download (nothing is held here); a bundle taken from it stays loaded.
+		public void Dispose() { }
+
 		public float progress { get { return Mathf.Clamp01((Time.time - m_startTime) / DownloadSeconds); } }
 
 		public bool isDone { get { return progress >= 1f; } }
