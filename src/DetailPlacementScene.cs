@@ -53,7 +53,8 @@ public class DetailPlacementScene : MonoBehaviour, IHintUser {
 	{
 		foreach(Detail detail in m_details)
 		{
-			detail.SetAsPlaced();
+			if(!detail.Locked)
+				detail.SetAsPlaced();
 		}
 	}
 	

@@ -177,32 +177,8 @@ public class HiddenObjectTests : GameTest
 	[Fact]
 	public void DetailsDraggedToTheirGoalsLockAndTheLastEjects()
 	{
-		DeclareState("bool dp_done");
 		AudioClip place = new AudioClip("place", 1f);
-		Detail[] details = new Detail[2];
-		Player.Load(() =>
-		{
-			Lasting();
-			DetailPlacementScene scene = MakeBox("Table", new Vector3(0, 0, 10), 1000).AddComponent<DetailPlacementScene>();
-			scene.m_stateVar = "dp_done";
-			scene.m_ejectionNode = "hall";
-			scene.m_placementSFX = new[] { place };
-			scene.m_clickBlocker = new GameObject("Absorber").AddComponent<HiddenObjectClickAbsorber>();
-			scene.m_hintEffect = Player.Prefab(() => new GameObject("Ring", typeof(HOHintRing)).AddComponent<ParticleEmitter>().gameObject).GetComponent<HOHintRing>();
-			for (int i = 0; i < 2; i++)
-			{
-				GameObject go = MakeBox("Detail " + i, new Vector3(-300, -200 + 150 * i, -20), 40);
-				go.AddComponent<MeshRenderer>();
-				Dragger(go);
-				details[i] = go.AddComponent<Detail>();
-				details[i].m_restPoint = new Vector2(-300, -200 + 150 * i);
-				details[i].m_goalPoint = new Vector2(200, 100 * i);
-				details[i].m_effectPrefab = Player.Prefab(() => new GameObject("Sparkle"));
-			}
-			scene.m_details = details;
-		});
-		Player.RegisterScene("hall", () => { });
-		Player.Step();
+		Detail[] details = Table(scene => scene.m_placementSFX = new[] { place });
 
 		// Dropped short of its goal, a detail flies back; the grab keeps it 45 units above the pointer.
 		Drag(details[0].transform.position, new Vector3(0, 0, 0));
@@ -230,8 +206,23 @@ public class HiddenObjectTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
+	[Fact]
+	public void SkippingPlacesOnlyTheDetailsLeftAndCompletesOnce()
+	{
+		ActionQueue queue = null;
+		Detail[] details = Table(scene => scene.m_completionActionQueue = queue = Queue());
+		Drag(details[1].transform.position, new Vector3(200, 55, 0));
+		Player.Run(0.5f);
+		Assert.True(details[1].Locked);
+		DetailPlacementScene.PlaceAllDetails();
+		Player.Run(2f);
+		Assert.True(details[0].Locked);
+		Assert.Equal(1, Runs(queue));
+		Assert.Empty(Player.Exceptions);
+	}
 
-	// ---- helpers: the game's lasting objects, a profile, and the room "hoRoom" ----
+
+	// ---- helpers: the game's lasting objects, a profile, the room "hoRoom" and a placement table ----
 
 	HiddenObject[] m_objects;
 	HiddenObjectLabelList m_list;
@@ -291,6 +282,39 @@ public class HiddenObjectTests : GameTest
 		Systems(true, -3000);
 		Object.DontDestroyOnLoad(new GameObject("Back", typeof(Sprite), typeof(BackButton)));
 		Object.DontDestroyOnLoad(text.gameObject);
+	}
+
+	/// <summary>A placement table of two details (resting at (-300, -200) and (-300, -50), their goals at
+	/// (200, 0) and (200, 100)) that sets "dp_done" and leaves for "hall" once both lock.</summary>
+	Detail[] Table(System.Action<DetailPlacementScene> setUp)
+	{
+		DeclareState("bool dp_done");
+		Detail[] details = new Detail[2];
+		Player.Load(() =>
+		{
+			Lasting();
+			DetailPlacementScene scene = MakeBox("Table", new Vector3(0, 0, 10), 1000).AddComponent<DetailPlacementScene>();
+			scene.m_stateVar = "dp_done";
+			scene.m_ejectionNode = "hall";
+			scene.m_placementSFX = new[] { new AudioClip("place", 1f) };
+			scene.m_clickBlocker = new GameObject("Absorber").AddComponent<HiddenObjectClickAbsorber>();
+			scene.m_hintEffect = Player.Prefab(() => new GameObject("Ring", typeof(HOHintRing)).AddComponent<ParticleEmitter>().gameObject).GetComponent<HOHintRing>();
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject go = MakeBox("Detail " + i, new Vector3(-300, -200 + 150 * i, -20), 40);
+				go.AddComponent<MeshRenderer>();
+				Dragger(go);
+				details[i] = go.AddComponent<Detail>();
+				details[i].m_restPoint = new Vector2(-300, -200 + 150 * i);
+				details[i].m_goalPoint = new Vector2(200, 100 * i);
+				details[i].m_effectPrefab = Player.Prefab(() => new GameObject("Sparkle"));
+			}
+			scene.m_details = details;
+			setUp(scene);
+		});
+		Player.RegisterScene("hall", () => { });
+		Player.Step();
+		return details;
 	}
 
 	static ItemParadePair Pair(InventoryItem item)
