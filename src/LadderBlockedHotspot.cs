@@ -13,13 +13,15 @@ public class LadderBlockedHotspot : MonoBehaviour, IStateListener {
         UpdateBlocking();
     }
 
-    protected void Start() {
+    protected void OnEnable() {
         StateManager.Subscribe(m_ladderVar, this);
+        StateManager.Subscribe(m_otherVar, this);
         UpdateBlocking();
     }
 
     protected void OnDisable() {
         StateManager.Unsubscribe(m_ladderVar, this);
+        StateManager.Unsubscribe(m_otherVar, this);
     }
 
     protected void UpdateBlocking() {

@@ -192,11 +192,16 @@ public class LocationTests : BookSceneTest
 		Tap(shelf.transform.position);
 		Assert.Equal(2, shelf.Got.Count);
 
-		// The other variable blocks it too, from the ladder's next move.
+		// The other variable blocks it too, as soon as it is set; a disabled hotspot follows the state again once enabled.
 		StateManager.Set("science_01_shelfEmpty", true);
-		StateManager.Set("science_01_ladderPos", 2);
 		Tap(shelf.transform.position);
 		Assert.Equal(2, shelf.Got.Count);
+		shelf.gameObject.active = false;
+		shelf.gameObject.active = true;
+		StateManager.Set("science_01_shelfEmpty", false);
+		StateManager.Set("science_01_ladderPos", 2);
+		Tap(shelf.transform.position);
+		Assert.Equal(4, shelf.Got.Count);
 		Assert.Empty(Player.Exceptions);
 	}
 
