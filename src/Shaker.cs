@@ -38,6 +38,8 @@ public class Shaker : MonoBehaviour {
 
     protected static Shaker m_instance;
     protected float m_nextShake;
+    protected int m_shakes;
+    protected Vector3 m_cameraRestPosition;
 
     /// <summary>
     /// Fixed one-unit shake for four seconds that ignores AutoShake, so it runs to the end even
@@ -83,7 +85,11 @@ public class Shaker : MonoBehaviour {
 
 		float startTime = Time.time;
 		float endTime = Time.time + duration;
-        Vector3 cameraStartPosition = Camera.main.transform.position;
+        // Only a shake that starts while none runs takes the camera's position, so overlapping
+        // shakes all move about the rest position and the last one to end puts the camera back.
+        if ( m_shakes++ == 0 )
+            m_cameraRestPosition = Camera.main.transform.position;
+        Vector3 cameraStartPosition = m_cameraRestPosition;
         
         while ( Time.time < endTime && ( cinematic || AutoShake ) ) {
             // Linear falloff from 1 to 0 over the duration, e.g. halfway through a 4 s shake the
@@ -113,7 +119,8 @@ public class Shaker : MonoBehaviour {
             }
         }
 
-        // Restores the position captured at start, whichever way the loop ended.
-        Camera.main.transform.position = cameraStartPosition;
+        // Restores the rest position, whichever way the loop ended.
+        if ( --m_shakes == 0 )
+            Camera.main.transform.position = cameraStartPosition;
     }
 }

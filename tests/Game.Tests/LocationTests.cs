@@ -235,6 +235,14 @@ public class LocationTests : BookSceneTest
 		Assert.NotEqual(home, cam.position);
 		Player.Run(4.1f);
 		Assert.Equal(home, cam.position);
+
+		// A cinematic shake that starts while a random one moves the camera still ends at home.
+		Visit("ark_hall");
+		Assert.True(Player.RunUntil(() => cam.position != home, 13));
+		Shaker.CinematicShake();
+		Visit("ark_escape");
+		Player.Run(4.1f);
+		Assert.Equal(home, cam.position);
 		Assert.Empty(Player.Exceptions);
 	}
 
