@@ -31,6 +31,8 @@ public class DecantingWater : MonoBehaviour
 
 	protected int m_waterLevel;
 
+	protected int m_animation;
+
 	public int WaterLevel
 	{
 		get
@@ -107,18 +109,25 @@ public class DecantingWater : MonoBehaviour
 	protected IEnumerator AnimateWater(int startValue, int endValue)
 	{
 		SkippableLockout.Add();
+		// A newer animation takes over: this one stops and leaves the last level and the goal
+		// check to it.
+		int animation = ++this.m_animation;
 		float startTime = Time.time;
 		// Animates 3.35 units per second: filling 0 to 10 takes about 3 seconds.
 		float endTime = startTime + (float)Mathf.Abs(startValue - endValue) / 3.35f;
-		while (Time.time < endTime)
+		while (Time.time < endTime && animation == this.m_animation)
 		{
 			this.SetWaterDisplay(Mathf.Lerp((float)startValue / (float)this.m_capacity, (float)endValue / (float)this.m_capacity, (Time.time - startTime) / (endTime - startTime)));
 			yield return 1;
 		}
+		if (animation == this.m_animation)
+		{
+			this.SetWaterDisplay((float)endValue / (float)this.m_capacity);
+		}
 		// The goal is checked only after the animation, so completion follows the water coming to
 		// rest.
 		SkippableLockout.Subtract();
-		if (this.m_isGoal && this.WaterLevel == this.m_goalLevel)
+		if (animation == this.m_animation && this.m_isGoal && this.WaterLevel == this.m_goalLevel)
 		{
 			this.m_puzzle.Complete();
 		}

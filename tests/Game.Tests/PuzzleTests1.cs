@@ -142,6 +142,29 @@ public class PuzzleTests1 : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
+	[Fact]
+	public void DecantingShowsTheLevelOfTheLatestPourWhenAnEarlierFillIsStillRunning()
+	{
+		DeclareState();
+		DecantingWater left = null, right = null;
+		DecantingTap fillLeft = null;
+		Player.Load(() =>
+		{
+			Systems();
+			DecantingPuzzle puzzle = new GameObject("Puzzle").AddComponent<DecantingPuzzle>();
+			left = Water("Left", 7, puzzle);
+			right = Water("Right", 3, puzzle);
+			fillLeft = DecantTap("FillLeft", new Vector3(-300, 200, 0), true, left);
+		});
+		Player.Step();
+		Tap(fillLeft.transform.position);
+		left.TransferTo(right);
+		Player.Run(2.5f);
+		Assert.Equal(4, left.WaterLevel);
+		Assert.Equal(-50 + 4 / 7f * 100 / 2, left.transform.position.y, 3);
+		Assert.Empty(Player.Exceptions);
+	}
+
 	// ---- 43 gate lights ----
 
 	[Fact]
