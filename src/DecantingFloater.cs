@@ -40,5 +40,6 @@ public class DecantingFloater : MonoBehaviour
 			this.m_spark.Stop();
 			this.m_spark.GetComponent<Sprite>().FadeToSpriteUV(null, 0.2f);
 		}
+		this.m_oldPosition = base.transform.position;
 	}
 }
