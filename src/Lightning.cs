@@ -43,11 +43,6 @@ public class Lightning : MonoBehaviour, IStateListener {
 	protected void Start() {
 		foreach ( Sprite s in m_sprites )
 			s.renderer.material.color = Color.black;
-		
-		if ( m_watchVar != string.Empty ) {
-			StateManager.Subscribe( m_watchVar, this );
-			Enabled = StateManager.GetBool( m_watchVar );
-		}
 	}
 	
 	protected void Update() {
@@ -93,8 +88,7 @@ public class Lightning : MonoBehaviour, IStateListener {
 	}
 	
 	protected void OnEnable() {
-		// Start subscribes the first time (Subscribe ignores a repeat); this subscribes again
-		// after a disable and takes up a change made meanwhile.
+		// Subscribes on every enable, so a change made while disabled is taken up too.
 		if ( m_watchVar != string.Empty ) {
 			StateManager.Subscribe( m_watchVar, this );
 			Enabled = StateManager.GetBool( m_watchVar );

@@ -24,9 +24,12 @@ public class EffectTests : GameTest
 	{
 		DeclareState("bool storm");
 		Sprite[] bolts = { Glow("b1"), Glow("b2"), Glow("b3") };
-		Lightning lightning = new GameObject("Lightning").AddComponent<Lightning>();
-		lightning.m_sprites = bolts;
-		lightning.m_watchVar = "storm";
+		Player.Load(() =>
+		{
+			Lightning lightning = new GameObject("Lightning").AddComponent<Lightning>();
+			lightning.m_sprites = bolts;
+			lightning.m_watchVar = "storm";
+		});
 		Player.Run(0.5f);
 		Assert.All(bolts, b => Assert.Equal(Color.black, b.renderer.material.color));
 		StateManager.Set("storm", true);
