@@ -23,9 +23,9 @@ public class BookTutorial : MonoBehaviour {
 			BookTutorialState state = m_states[m_stateIndex];
 			// The blocker and button go to layer 0 while a state is showing; the button is moved
 			// to layer 2 during the fades and returned to layer 0 after.
-			Layer.SetLayerRecursive(m_blocker.gameObject, 0);
+			Layer.SetLayerRecursive(m_blocker.gameObject, Layer.DEFAULT);
 			m_button.transform.localPosition = state.m_buttonLocation;
-			Layer.SetLayerRecursive(m_button.gameObject, 2);
+			Layer.SetLayerRecursive(m_button.gameObject, Layer.NON_INTERACTIVE);
 			Book.CurrentTab = state.m_bookTab;
 			foreach(BookTutorialPane btp in m_panes) {
 				// Every pane is hidden before the new state's panes are shown, waiting for each
@@ -36,13 +36,13 @@ public class BookTutorial : MonoBehaviour {
 			foreach(BookTutorialPane btp in state.m_show) {
 				yield return btp.Show();
 			}
-			Layer.SetLayerRecursive(m_button.gameObject, 0);
+			Layer.SetLayerRecursive(m_button.gameObject, Layer.DEFAULT);
 		} else {
 			// Past the last state, the book closes and the blocker and button are sent to layer 2;
 			// the hides are started without waiting.
 			Book.Open = false;
-			Layer.SetLayerRecursive(m_blocker.gameObject, 2);
-			Layer.SetLayerRecursive(m_button.gameObject, 2);
+			Layer.SetLayerRecursive(m_blocker.gameObject, Layer.NON_INTERACTIVE);
+			Layer.SetLayerRecursive(m_button.gameObject, Layer.NON_INTERACTIVE);
 			foreach(BookTutorialPane btp in m_panes) {
 				btp.Hide();
 			}
