@@ -49,11 +49,9 @@ public class BridgePuzzle : Empress1Puzzle
 
 	protected void Start()
 	{
-		BridgePuzzleTile[] tiles = this.m_tiles;
-		for (int i = 0; i < tiles.Length; i++)
+		for (int i = 0; i < this.m_tiles.Length; i++)
 		{
-			BridgePuzzleTile bridgePuzzleTile = tiles[i];
-			bridgePuzzleTile.ParentPuzzle = this;
+			this.m_tiles[i].ParentPuzzle = this;
 		}
 	}
 
