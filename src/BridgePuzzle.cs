@@ -89,10 +89,10 @@ public class BridgePuzzle : Empress1Puzzle
 		// Then, sort each row of five by x.
 		for (int j = 0; j < 5; j++)
 		{
-			BridgePuzzleTile[] array = new BridgePuzzleTile[5];
-			Array.Copy ((Array)this.m_tiles, j * 5, (Array)array, 0, 5);
-			Array.Sort<BridgePuzzleTile>(array, (x, y) => x.transform.position.x.CompareTo (y.transform.position.x));
-			Array.Copy ((Array)array, 0, (Array)this.m_tiles, j * 5, 5);
+			BridgePuzzleTile[] row = new BridgePuzzleTile[5];
+			Array.Copy (this.m_tiles, j * 5, row, 0, 5);
+			Array.Sort<BridgePuzzleTile>(row, (x, y) => x.transform.position.x.CompareTo (y.transform.position.x));
+			Array.Copy (row, 0, this.m_tiles, j * 5, 5);
 		}
 		// Next, use the sorted order to determine grid coordinates.
 		for (int k = 0; k < 5; k++)
