@@ -74,7 +74,6 @@ public class BridgePuzzle : Empress1Puzzle
 		yield return base.StartCoroutine(base.OnCompleted());
 		Zoomup.Current.Close();
 		SkippableLockout.Subtract();
-		yield break;
 	}
 
 	/// <summary>
