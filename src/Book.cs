@@ -734,12 +734,10 @@ public class Book : MonoBehaviour, IStateListener, IProfileData {
 			// the book's position and zoom.
 			GUI.matrix = AdjustedMatrix;
 			
-			Rect groupRect = GroupRect;
-			GUI.BeginGroup(groupRect);
+			GUI.BeginGroup(GroupRect);
 
 			// Now draw text for the objects over the top.
-			Rect l_mapLabelRect = AdjustedRect(m_mapLabelRect);
-			GUI.Label(l_mapLabelRect, m_bubbleText, m_mapLabelStyle);
+			GUI.Label(AdjustedRect(m_mapLabelRect), m_bubbleText, m_mapLabelStyle);
 			
 		    GUI.EndGroup();
 		}
