@@ -96,8 +96,8 @@ public class Book : MonoBehaviour, IStateListener, IProfileData {
 			// do nothing.
 			if(value == true && s_bookVisibility == false) {
 				AudioManager.PlaySFX(s_instance.m_bookOpenSound);
-				// The tab is chosen before ShowBook, because ShowBook clears NewContent but not
-				// the per-tab flags AutoSelectTab reads.
+				// The tab is chosen before ShowBook, because ShowBook's UpdateTab clears the flag
+				// of the tab it shows, and AutoSelectTab reads those flags.
 				AutoSelectTab();
 				ShowBook();
 				BookButton.AnimateBookOpen();
@@ -406,8 +406,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData {
 	
 	static private void ShowBook() {
 		Book.s_bookVisibility = true;
-		// The parent must be active before GetComponent and UpdateTab, because UpdateTab returns
-		// early unless Open is true.
+		// The visibility set above lets UpdateTab below run; it returns early unless Open is true.
 		s_instance.transform.parent.gameObject.SetActiveRecursively(true);
 		// Zoom the book out the whole way
 		s_instance.transform.parent.GetComponent<PinchZoom>().ZoomOut();
