@@ -53,7 +53,6 @@ public class BookPulser : MonoBehaviour {
 		// Don't destroy the material on level load so
 		// we don't have to set up every time we re-enter GI.
 		m_glowSprite.renderer.material.color = new Color(0,0,0,0);
-		// Keeps the instanced materials across level loads so they need no setup again.
 		DontDestroyOnLoad(m_glowSprite.renderer.material);
 		
 		m_screenSprite.renderer.material.color = new Color(0,0,0,0);
@@ -65,7 +64,7 @@ public class BookPulser : MonoBehaviour {
 		
 		while(m_animate) {
 			// PingPong over half the period, normalised to 0..1. Alpha peaks at 0.5. With
-			// m_pulseTime 1, the screen goes from 0 to 0.5 alpha and back every 0.5 s.
+			// m_pulseTime 1, the screen rises from 0 to 0.5 alpha in 0.5 s and falls back in 0.5 s.
 			float percentage = Mathf.PingPong(Time.time - startTime, m_screenPulseTime) / m_screenPulseTime;
 			
 			m_screenSprite.renderer.material.color = new Color(0.5f, 0.5f, 0.5f, percentage*0.5f);
