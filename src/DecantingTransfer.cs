@@ -28,21 +28,21 @@ public class DecantingTransfer : MonoBehaviour
 				this.m_dragging = false;
 				return;
 			}
-			Vector2 vector = default(Vector2);
-			vector.x = HybridInput.LastInputPosition.x - base.transform.position.x;
-			vector.y = HybridInput.LastInputPosition.y - base.transform.position.y;
+			Vector2 offset = default(Vector2);
+			offset.x = HybridInput.LastInputPosition.x - base.transform.position.x;
+			offset.y = HybridInput.LastInputPosition.y - base.transform.position.y;
 			// The angle of the pointer from the pivot in degrees, minus 90 so straight up reads 0.
-			float num = Mathf.Atan2(vector.y, vector.x) * 57.29578f - 90f;
-			base.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Clamp(num, -this.m_angleThreshold, this.m_angleThreshold));
+			float angle = Mathf.Atan2(offset.y, offset.x) * 57.29578f - 90f;
+			base.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Clamp(angle, -this.m_angleThreshold, this.m_angleThreshold));
 			// Past the limit one way pours right into left, the other way left into right; either
 			// ends the drag so a gesture pours once.
-			if (num > this.m_angleThreshold)
+			if (angle > this.m_angleThreshold)
 			{
 				this.m_dragging = false;
 				this.m_rightTarget.TransferTo(this.m_leftTarget);
 				AudioManager.PlaySFX(this.m_sound);
 			}
-			if (num < -this.m_angleThreshold)
+			if (angle < -this.m_angleThreshold)
 			{
 				this.m_dragging = false;
 				this.m_leftTarget.TransferTo(this.m_rightTarget);
