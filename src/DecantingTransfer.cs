@@ -32,7 +32,7 @@ public class DecantingTransfer : MonoBehaviour
 			offset.x = HybridInput.LastInputPosition.x - base.transform.position.x;
 			offset.y = HybridInput.LastInputPosition.y - base.transform.position.y;
 			// The angle of the pointer from the pivot in degrees, minus 90 so straight up reads 0.
-			float angle = Mathf.Atan2(offset.y, offset.x) * 57.29578f - 90f;
+			float angle = Mathf.Atan2(offset.y, offset.x) * Mathf.Rad2Deg - 90f;
 			base.transform.rotation = Quaternion.Euler(0f, 0f, Mathf.Clamp(angle, -this.m_angleThreshold, this.m_angleThreshold));
 			// Past the limit one way pours right into left, the other way left into right; either
 			// ends the drag so a gesture pours once.
