@@ -43,11 +43,11 @@ public class DecantingWater : MonoBehaviour
 		// units plays the large sound.
 		set
 		{
-			int waterLevel = this.m_waterLevel;
+			int oldLevel = this.m_waterLevel;
 			this.m_waterLevel = value;
-			if (value - waterLevel > 0)
+			if (value - oldLevel > 0)
 			{
-				if (value - waterLevel > 5)
+				if (value - oldLevel > 5)
 				{
 					AudioManager.PlaySFX(this.m_fillLargeSFX);
 				}
@@ -56,9 +56,9 @@ public class DecantingWater : MonoBehaviour
 					AudioManager.PlaySFX(this.m_fillSmallSFX);
 				}
 			}
-			else if (value - waterLevel < 0)
+			else if (value - oldLevel < 0)
 			{
-				if (value - waterLevel < -5)
+				if (value - oldLevel < -5)
 				{
 					AudioManager.PlaySFX(this.m_emptyLargeSFX);
 				}
@@ -67,7 +67,7 @@ public class DecantingWater : MonoBehaviour
 					AudioManager.PlaySFX(this.m_emptySmallSFX);
 				}
 			}
-			base.StartCoroutine(this.AnimateWater(waterLevel, this.m_waterLevel));
+			base.StartCoroutine(this.AnimateWater(oldLevel, this.m_waterLevel));
 		}
 	}
 
@@ -85,8 +85,8 @@ public class DecantingWater : MonoBehaviour
 	{
 		// Only the amount the target accepts leaves this vessel; e.g. pouring 7 into a vessel with
 		// 3 free moves 3 and leaves 4.
-		int num = other.Add(this.WaterLevel);
-		this.WaterLevel -= num;
+		int moved = other.Add(this.WaterLevel);
+		this.WaterLevel -= moved;
 	}
 
 	public int Add(int units)
@@ -138,14 +138,14 @@ public class DecantingWater : MonoBehaviour
 	{
 		// The water sprite is 9 units tall and scaled around its centre, so centre = bottom +
 		// height/2 and scale = height/9.
-		float num = level * (this.m_top - this.m_bottom);
-		float num2 = num / 2f + this.m_bottom;
-		float num3 = num / 9f;
-		base.transform.position = new Vector3(base.transform.position.x, num2, base.transform.position.z);
-		base.transform.localScale = new Vector3(base.transform.localScale.x, num3, base.transform.localScale.z);
+		float height = level * (this.m_top - this.m_bottom);
+		float centreY = height / 2f + this.m_bottom;
+		float scaleY = height / 9f;
+		base.transform.position = new Vector3(base.transform.position.x, centreY, base.transform.position.z);
+		base.transform.localScale = new Vector3(base.transform.localScale.x, scaleY, base.transform.localScale.z);
 		if (this.m_floater)
 		{
-			this.m_floater.SetWaterTop(this.m_bottom + num);
+			this.m_floater.SetWaterTop(this.m_bottom + height);
 		}
 	}
 }
