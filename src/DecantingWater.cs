@@ -114,7 +114,7 @@ public class DecantingWater : MonoBehaviour
 		int animation = ++this.m_animation;
 		float startTime = Time.time;
 		// Animates 3.35 units per second: filling 0 to 10 takes about 3 seconds.
-		float endTime = startTime + (float)Mathf.Abs(startValue - endValue) / 3.35f;
+		float endTime = startTime + Mathf.Abs(startValue - endValue) / m_animationSpeed;
 		while (Time.time < endTime && animation == this.m_animation)
 		{
 			this.SetWaterDisplay(Mathf.Lerp((float)startValue / (float)this.m_capacity, (float)endValue / (float)this.m_capacity, (Time.time - startTime) / (endTime - startTime)));
@@ -140,7 +140,7 @@ public class DecantingWater : MonoBehaviour
 		// height/2 and scale = height/9.
 		float height = level * (this.m_top - this.m_bottom);
 		float centreY = height / 2f + this.m_bottom;
-		float scaleY = height / 9f;
+		float scaleY = height / m_waterSpriteHeight;
 		base.transform.position = new Vector3(base.transform.position.x, centreY, base.transform.position.z);
 		base.transform.localScale = new Vector3(base.transform.localScale.x, scaleY, base.transform.localScale.z);
 		if (this.m_floater)
