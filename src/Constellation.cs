@@ -10,7 +10,7 @@ public class Constellation : MonoBehaviour
 	public float m_fadeOutTime = 0.6f;
 	
 	/// <summary>
-	/// Drops closer than 22 units to the goal lock in; OnDragEnded uses the literal value.
+	/// Drops closer than 22 units to the goal lock in.
 	/// </summary>
 	public const float m_threshold = 22f;
 
@@ -84,7 +84,7 @@ public class Constellation : MonoBehaviour
 	protected void OnDragEnded()
 	{
 		Node.CurrentNode.m_backHotspot.gameObject.active = true;
-		if (Vector3.Distance(base.transform.position, this.m_goalPosition) < 22f)
+		if (Vector3.Distance(base.transform.position, this.m_goalPosition) < m_threshold)
 		{
 			this.LockIn_Logic();
 			this.LockIn_Visuals();
@@ -96,8 +96,8 @@ public class Constellation : MonoBehaviour
 	/// </summary>
 	public void LockIn_Logic()
 	{
-		// Layer 2 takes the locked piece out of dragging.
-		Layer.SetLayerRecursive(base.gameObject, 2);
+		// The non-interactive layer takes the locked piece out of dragging.
+		Layer.SetLayerRecursive(base.gameObject, Layer.NON_INTERACTIVE);
 		base.transform.position = m_goalPosition;
 		this.m_locked = true;
 		this.ParentPuzzle.CheckCompleted();
