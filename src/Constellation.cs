@@ -110,10 +110,10 @@ public class Constellation : MonoBehaviour
 		AudioManager.PlaySFX(this.ParentPuzzle.m_sfx);
 		// The clone fades and grows from the goal, then destroys itself, while the original fades
 		// to m_fadeColor.
-		Constellation constellation = UnityEngine.Object.Instantiate(this, base.transform.position, Quaternion.identity) as Constellation;
+		Constellation clone = UnityEngine.Object.Instantiate(this, base.transform.position, Quaternion.identity) as Constellation;
 		this.GetComponent<Sprite>().SyncWithAtlas();
-        constellation.GetComponent<Sprite>().SyncWithAtlas();
-		constellation.GlowClone();
+        clone.GetComponent<Sprite>().SyncWithAtlas();
+		clone.GlowClone();
 		this.StartCoroutine(this.Fade());
 	}
 
