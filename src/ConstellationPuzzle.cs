@@ -17,10 +17,8 @@ public class ConstellationPuzzle : Puzzle
 	protected void Start()
 	{
 		base.Active = true;
-		Constellation[] constellations = this.m_constellations;
-		for (int i = 0; i < constellations.Length; i++)
+		foreach (Constellation constellation in this.m_constellations)
 		{
-			Constellation constellation = constellations[i];
 			constellation.ParentPuzzle = this;
 			// Restores pieces saved as locked; CheckCompleted runs for each, so the puzzle can
 			// complete while loading.
