@@ -21,6 +21,6 @@ public class GameGUIItem : MonoBehaviour {
 		}
 
 		// Set the layer of this object so that it'll properly react with the world (or not).
-		gameObject.layer = GameGUIManager.Interactive ? 0 : 2;
+		gameObject.layer = GameGUIManager.Interactive ? Layer.DEFAULT : Layer.NON_INTERACTIVE;
 	}
 }
