@@ -28,7 +28,7 @@ public class CluePage : MonoBehaviour {
         // blanked when its variable is not set.
         for (int i = 0; i < m_vars.Length; i++) {
             if (!StateManager.GetBool(m_vars[i])) {
-                m_sprites[i].SetSpriteUV((SpriteUV)null);
+                m_sprites[i].SetSpriteUV(null);
             }
         }
     }
