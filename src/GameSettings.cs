@@ -19,9 +19,9 @@ public class GameSettings {
 	    StreamWriter sw = File.CreateText(SettingsFilePath);
 		// InvariantCulture writes '.' as the decimal point, e.g. "sfxVolume=0.7", matching the
 		// invariant parse in LoadSettings.
-		sw.WriteLine("sfxVolume=" + AudioManager.SFXVolume.ToString(CultureInfo.InvariantCulture));
-		sw.WriteLine("bgmVolume=" + AudioManager.BGMVolume.ToString(CultureInfo.InvariantCulture));
-		sw.WriteLine("voiceVolume=" + AudioManager.VoiceVolume.ToString(CultureInfo.InvariantCulture));
+		sw.WriteLine(sfxVolumeKey + "=" + AudioManager.SFXVolume.ToString(CultureInfo.InvariantCulture));
+		sw.WriteLine(bgmVolumeKey + "=" + AudioManager.BGMVolume.ToString(CultureInfo.InvariantCulture));
+		sw.WriteLine(voiceVolumeKey + "=" + AudioManager.VoiceVolume.ToString(CultureInfo.InvariantCulture));
 		sw.Close();
 	}
 	
