@@ -31,7 +31,7 @@ public class HOListTouchScroller : MonoBehaviour, IInputInterloper {
         m_velocity = inputPosition.x - m_lastInputPosition.x;
         HybridInput.RegisterInterloper(null);
         // Puts the strip back on layer 0 after OnInputDown moved it to layer 2.
-        gameObject.layer = 0;
+        gameObject.layer = Layer.DEFAULT;
         // Returns true only when the drag went past m_moveThreshold, so a short tap is not counted
         // as a drag.
         return m_movedDuringDrag;
@@ -59,7 +59,7 @@ public class HOListTouchScroller : MonoBehaviour, IInputInterloper {
         m_dragging = true;
         // Layer 2 is Unity's Ignore Raycast layer, so the strip stays out of hit tests while it is
         // being dragged.
-        gameObject.layer = 2;
+        gameObject.layer = Layer.NON_INTERACTIVE;
         m_movedDuringDrag = false;
         HybridInput.RegisterInterloper(this);
         m_startInputPosition = HybridInput.LastInputPosition;

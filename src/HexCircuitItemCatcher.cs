@@ -28,11 +28,11 @@ public class HexCircuitItemCatcher : ItemUser
         // an item it takes the clicks on layer 0.
         if (InventoryDisplay.CurrentlySelectedItem == null)
         {
-            Layer.SetLayerRecursive(this.gameObject, 2);
+            Layer.SetLayerRecursive(this.gameObject, Layer.NON_INTERACTIVE);
         }
         else
         {
-            Layer.SetLayerRecursive(this.gameObject, 0);
+            Layer.SetLayerRecursive(this.gameObject, Layer.DEFAULT);
         }
     }
 }

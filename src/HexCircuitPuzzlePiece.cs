@@ -122,12 +122,12 @@ public class HexCircuitPuzzlePiece : MonoBehaviour
         // break the flow; either way power is rechecked.
         if (GetComponent<MetaState>().State == 1) // wrecked
         {
-            Layer.SetLayerRecursive(this.gameObject, 0);
+            Layer.SetLayerRecursive(this.gameObject, Layer.DEFAULT);
             Broken = false;
         }
         else
         {
-            Layer.SetLayerRecursive(this.gameObject, 2);
+            Layer.SetLayerRecursive(this.gameObject, Layer.NON_INTERACTIVE);
             Broken = true;
         }
         ParentPuzzle.CheckConnections();

@@ -128,7 +128,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 	{
 		// Layer 2 is Unity's Ignore Raycast layer, so the back hotspot cannot be clicked while the
 		// scene runs.
-		Node.CurrentNode.m_backHotspot.gameObject.layer = 2;
+		Node.CurrentNode.m_backHotspot.gameObject.layer = Layer.NON_INTERACTIVE;
 		
 		m_instance = this;
 		HintStatus.RegisteredHintUser = this;

@@ -66,12 +66,12 @@ public class ItemParade : MonoBehaviour {
             itemParadeItem.m_sprite = itemSprite;
             itemParadeItem.m_enableIndex = m_items[i].enableIndex;
             // Layer 2 keeps the item from being clicked while its entry animation plays.
-            itemSprite.gameObject.layer = 2;
+            itemSprite.gameObject.layer = Layer.NON_INTERACTIVE;
             BoxCollider itemCollider = itemSprite.GetComponent<BoxCollider>();
             itemCollider.size = new Vector3(itemSprite.m_spriteUV.size.x, itemSprite.m_spriteUV.size.y, 0);
             itemSprite.animation.Play();
             yield return new WaitForSeconds(itemSprite.animation.clip.length);
-            itemSprite.gameObject.layer = 0;
+            itemSprite.gameObject.layer = Layer.DEFAULT;
         }
     }
 }
