@@ -200,15 +200,15 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
             int listIndex = i + ScrollOffset;
             if(listIndex >= m_displayList.Count) {
                 m_itemGraphicSlots[i].FadeToSpriteUV(null, m_fadeDuration);
-                m_itemCountSlots[i].SetSpriteUV((SpriteUV)null);
+                m_itemCountSlots[i].SetSpriteUV(null);
             } else {
                 InventoryDisplayItem item = m_displayList[listIndex];
                 if(m_animatingItemCount.ContainsKey(item.item)) {
                     int extraAnimatingCount = m_animatingItemCount[item.item];
                     // Hides the slot when every unit the player has is still in flight.
                     if(item.quantity - extraAnimatingCount == 0) {
-                        m_itemGraphicSlots[i].SetSpriteUV((SpriteUV)null);
-                        m_itemCountSlots[i].SetSpriteUV((SpriteUV)null);
+                        m_itemGraphicSlots[i].SetSpriteUV(null);
+                        m_itemCountSlots[i].SetSpriteUV(null);
                     } else {
                         m_itemGraphicSlots[i].SetSpriteUV(item.item.m_icon);
                         SetQuantity(item.quantity - extraAnimatingCount, m_itemCountSlots[i]);
@@ -219,8 +219,8 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
                 } else if(m_currentlySelectedItem == item.item) {
                     // The dragged unit is shown on the cursor, so the slot shows one less.
                     if(item.quantity == 1) {
-                        m_itemGraphicSlots[i].SetSpriteUV((SpriteUV)null);
-                        m_itemCountSlots[i].SetSpriteUV((SpriteUV)null);
+                        m_itemGraphicSlots[i].SetSpriteUV(null);
+                        m_itemCountSlots[i].SetSpriteUV(null);
                     } else {
                         m_itemGraphicSlots[i].SetSpriteUV(item.item.m_icon);
                         SetQuantity(item.quantity - 1, m_itemCountSlots[i]);
@@ -230,7 +230,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
                     if(item.quantity >= 2) {
                         SetQuantity(item.quantity, m_itemCountSlots[i]);
                     } else {
-                        m_itemCountSlots[i].SetSpriteUV((SpriteUV)null);
+                        m_itemCountSlots[i].SetSpriteUV(null);
                     }
                 }
                 ScaleDisplaySlot(m_itemGraphicSlots[i]);
@@ -250,7 +250,7 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
     private void SetQuantity(int quantity, Sprite sprite) {
         // Counts of 0 or 1 have no number shown; the quantity array starts at 2.
         if(quantity == 0 || quantity == 1) {
-            sprite.SetSpriteUV((SpriteUV)null);
+            sprite.SetSpriteUV(null);
         } else if(m_quantitySpriteUVs.Length <= quantity - 2 || quantity < 2) {
             Debug.LogError("Non existent quantity graphic. No SpriteUV for " + quantity + " of something.");
         } else {
