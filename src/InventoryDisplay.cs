@@ -137,11 +137,11 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
     private void RebuildInternalList() {
         List<InventoryDisplayItem> freshlist = new List<InventoryDisplayItem>();
         for(int i = 0; i < m_inventoryItems.Length; i++) {
-            int num = QuantityOughtToHave(m_inventoryItems[i]);
-            if(num > 0) {
+            int quantity = QuantityOughtToHave(m_inventoryItems[i]);
+            if(quantity > 0) {
                 InventoryDisplayItem item = new InventoryDisplayItem();
                 item.item = m_inventoryItems[i];
-                item.quantity = num;
+                item.quantity = quantity;
                 freshlist.Add(item);
             }
         }
@@ -263,28 +263,28 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
     /// minimum of 0. Example: 2 true enablers and 1 true disabler gives 1.
     /// </summary>
     private int QuantityOughtToHave(InventoryItem item) {
-        int num = 0;
+        int quantity = 0;
         for(int i = 0; i < item.m_enablers.Length; i++) {
             if(StateManager.GetBool(item.m_enablers[i])) {
-                num++;
+                quantity++;
             }
         }
         for(int i = 0; i < item.m_intEnablers.Length; i++) {
-            num += StateManager.GetInt(item.m_intEnablers[i]);
+            quantity += StateManager.GetInt(item.m_intEnablers[i]);
         }
         for(int i = 0; i < item.m_disablers.Length; i++) {
             if(StateManager.GetBool(item.m_disablers[i])) {
-                num--;
+                quantity--;
             }
         }
         for(int i = 0; i < item.m_intDisablers.Length; i++) {
-            num -= StateManager.GetInt(item.m_intDisablers[i]);
+            quantity -= StateManager.GetInt(item.m_intDisablers[i]);
         }
-        if(num < 0) {
-            Debug.LogWarning("According to en/dis-ablers for InventoryItem " + item.m_name + ", player should have " + num + " of them.");
+        if(quantity < 0) {
+            Debug.LogWarning("According to en/dis-ablers for InventoryItem " + item.m_name + ", player should have " + quantity + " of them.");
             return 0;
         }
-        return num;
+        return quantity;
     }
     private void MouseDownOnSlot_Instance(int slotNumber) {
         if(slotNumber + ScrollOffset >= m_displayList.Count) {
