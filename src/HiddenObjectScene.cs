@@ -65,11 +65,11 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 				if (chosenSprite != null && chosenMesh != null && chosenSprite.m_collisionPolygons != null && chosenSprite.m_collisionPolygons.Length > 0)
 				{
 					Vector2 corner = chosenSprite.m_collisionPolygons[0].points[0];
-					Vector3 localCorner = chosenHO.transform.TransformPoint(new Vector3(corner.x, corner.y, 0));
+					Vector3 worldCorner = chosenHO.transform.TransformPoint(new Vector3(corner.x, corner.y, 0));
 					// The hint sits at the first point of the first collision polygon, transformed
 					// to world space, and is pushed to z = -1000 so it draws in front of the
 					// scene.
-					GameObject hintInst = Instantiate(m_instance.m_hintPrefab, new Vector3(localCorner.x, localCorner.y, -1000), Quaternion.identity) as GameObject;
+					GameObject hintInst = Instantiate(m_instance.m_hintPrefab, new Vector3(worldCorner.x, worldCorner.y, -1000), Quaternion.identity) as GameObject;
 					if (PinchZoom.m_instance != null)
 					{
 						PinchZoom.m_instance.ZoomOut();
