@@ -161,13 +161,13 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 			ho.ChosenIndex = -1;
 		
 		// build chosen lists
-		HashSet<string> requiredPrettyNames = new HashSet<string>();
+		HashSet<string> chosenPrettyNames = new HashSet<string>();
 		List<HiddenObject> choiceList = new List<HiddenObject>();
 		for (int i = 0; i < m_requiredObjects.Length; ++i)
 		{
 			m_requiredObjects[i].ChosenIndex = choiceList.Count;
 			choiceList.Add(m_requiredObjects[i]);
-			requiredPrettyNames.Add(LocalText.Get(m_requiredObjects[i].PrettyName));
+			chosenPrettyNames.Add(LocalText.Get(m_requiredObjects[i].PrettyName));
 		}
 		
 		// A fixed seed makes both shuffles repeat identically across sessions, which keeps the
@@ -191,7 +191,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 		{
 			m_optionalObjects[i].ChosenIndex = choiceList.Count;
 			choiceList.Add(m_optionalObjects[i]);
-			requiredPrettyNames.Add(LocalText.Get(m_optionalObjects[i].PrettyName));
+			chosenPrettyNames.Add(LocalText.Get(m_optionalObjects[i].PrettyName));
 		}
 		m_chosenObjects = choiceList.ToArray();
 		
@@ -231,7 +231,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 			if (Array.IndexOf(m_chosenObjects, m_optionalObjects[i]) < 0)
 			{
 				// if it's a duplicate, don't run its animation (since it's not an actual findable object)
-				if (requiredPrettyNames.Contains(LocalText.Get(m_optionalObjects[i].PrettyName)))
+				if (chosenPrettyNames.Contains(LocalText.Get(m_optionalObjects[i].PrettyName)))
 					GameObject.Destroy(m_optionalObjects[i].gameObject);
 				else
 					GameObject.Destroy(m_optionalObjects[i].collider);
