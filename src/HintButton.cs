@@ -35,8 +35,8 @@ public class HintButton : Button3D {
 			m_mode = thisMode;
 			switch(m_mode) {
 				case HintMode.SKIP:
-					// In skip mode the meter is drawn full, but the SetButtonFullness call after
-					// the switch then sets it back to the stored m_fullness.
+					// In skip mode the meter is drawn full; this also stores 1 in m_fullness, so
+					// the SetButtonFullness call after the switch keeps it full.
 					SetButtonFullness(1.0f);
 					m_labelSprite.SetSpriteUV(m_skipLabel);
 					break;
