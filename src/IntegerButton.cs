@@ -4,9 +4,6 @@ using System.Collections;
 public class IntegerButton : MonoBehaviour
 {
     public const float m_slideSpeed = 200;
-    /// <summary>
-    /// m_ySet holds the y for each of the three positions and must have at least three entries.
-    /// </summary>
     public int m_position; // 0 is top, descends
     public int m_value;
     
@@ -16,6 +13,9 @@ public class IntegerButton : MonoBehaviour
         set;
     }
     
+    /// <summary>
+    /// m_ySet holds the y for each of the three positions and must have at least three entries.
+    /// </summary>
     public float[] m_ySet;
     
     public void SetPosition(int pos)
