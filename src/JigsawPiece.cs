@@ -23,12 +23,12 @@ public class JigsawPiece : MonoBehaviour {
                 transform.position = new Vector3(transform.position.x,
                                                  transform.position.y,
                                                  m_loosePieceZ);
-                Layer.SetLayerRecursive(gameObject, 0);
+                Layer.SetLayerRecursive(gameObject, Layer.DEFAULT);
                 renderer.enabled = true;
                 Timestamp = Time.time;
                 ParentPuzzle.SortPieces();
             } else {
-                Layer.SetLayerRecursive(gameObject, 2);
+                Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
                 renderer.enabled = false;
             }
         }
@@ -39,7 +39,7 @@ public class JigsawPiece : MonoBehaviour {
         get { return m_locked; }
         set { 
             // Locking only moves the piece to layer 2; setting false leaves the layer unchanged.
-            if(value) Layer.SetLayerRecursive(gameObject, 2);
+            if(value) Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
             m_locked = value; 
         }
     }

@@ -24,9 +24,9 @@ public class JigsawPuzzleItemCatcher : ItemUser {
     /// </summary>
     protected void Update() {
         if(InventoryDisplay.CurrentlySelectedItem == null ) {
-            Layer.SetLayerRecursive(gameObject, 2);
+            Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
         } else {
-            Layer.SetLayerRecursive(gameObject, 0);
+            Layer.SetLayerRecursive(gameObject, Layer.DEFAULT);
         }
     }
 }
