@@ -36,18 +36,18 @@ public class MicroficheSlider : MonoBehaviour {
 		// Only whole steps are applied and the fraction is carried over, so slow drags still
 		// advance.
 		if( m_remainder > 1.0f ) {
-			int guayava = Mathf.FloorToInt(m_remainder);
-			m_remainder -= guayava;
-			Divvy(Total() + guayava);
+			int steps = Mathf.FloorToInt(m_remainder);
+			m_remainder -= steps;
+			Divvy(Total() + steps);
 			if(Time.time > m_lastSound + m_minSoundInterval) {
 				m_lastSound = Time.time;
 				AudioManager.PlaySFX(m_sfxUp);
 			}
 		}
 		else if( m_remainder < -1.0f ) {
-			int guayava = Mathf.CeilToInt(m_remainder);
-			m_remainder -= guayava;
-			Divvy(Total() + guayava);
+			int steps = Mathf.CeilToInt(m_remainder);
+			m_remainder -= steps;
+			Divvy(Total() + steps);
 			if(Time.time > m_lastSound + m_minSoundInterval) {
 				m_lastSound = Time.time;
 				AudioManager.PlaySFX(m_sfxDown);
