@@ -99,35 +99,35 @@ public class NQueensPuzzle : Empress1Puzzle {
 	protected List<NQueensTile> GetQueenAttackSet(NQueensTile tile) {
 		int tileX = tile.m_x;
 		int tileY = tile.m_y;
-		List<NQueensTile> arr = new List<NQueensTile>();
-		arr.Add( m_tiles[tileY * 8 + tileX] );
-		int guayavaX;
-		int guayavaY;
-		for(guayavaX = tileX-1, guayavaY = tileY-1; IsOnBoard(guayavaX, guayavaY); --guayavaX, --guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		List<NQueensTile> attackSet = new List<NQueensTile>();
+		attackSet.Add( m_tiles[tileY * 8 + tileX] );
+		int x;
+		int y;
+		for(x = tileX-1, y = tileY-1; IsOnBoard(x, y); --x, --y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX, guayavaY = tileY-1; IsOnBoard(guayavaX, guayavaY); --guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX, y = tileY-1; IsOnBoard(x, y); --y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX+1, guayavaY = tileY-1; IsOnBoard(guayavaX, guayavaY); ++guayavaX, --guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX+1, y = tileY-1; IsOnBoard(x, y); ++x, --y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX-1, guayavaY = tileY; IsOnBoard(guayavaX, guayavaY); --guayavaX) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX-1, y = tileY; IsOnBoard(x, y); --x) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX+1, guayavaY = tileY; IsOnBoard(guayavaX, guayavaY); ++guayavaX) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX+1, y = tileY; IsOnBoard(x, y); ++x) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX-1, guayavaY = tileY+1; IsOnBoard(guayavaX, guayavaY); --guayavaX, ++guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX-1, y = tileY+1; IsOnBoard(x, y); --x, ++y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX, guayavaY = tileY+1; IsOnBoard(guayavaX, guayavaY); ++guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX, y = tileY+1; IsOnBoard(x, y); ++y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		for(guayavaX = tileX+1, guayavaY = tileY+1; IsOnBoard(guayavaX, guayavaY); ++guayavaX, ++guayavaY) {
-			arr.Add( m_tiles[guayavaY * 8 + guayavaX] );
+		for(x = tileX+1, y = tileY+1; IsOnBoard(x, y); ++x, ++y) {
+			attackSet.Add( m_tiles[y * 8 + x] );
 		}
-		return arr;
+		return attackSet;
 	}
 	
 	protected bool IsOnBoard(int x, int y) {
