@@ -25,16 +25,16 @@ public class LadderBlockedHotspot : MonoBehaviour, IStateListener {
     }
 
     protected void UpdateBlocking() {
-        bool active = true;
+        bool blocked = true;
         for(int i = 0; i < m_validLadderPositions.Length; i++) {
             // Ladder is stored as an int state variable; matching any listed position unblocks the
             // hotspot.
             if(m_validLadderPositions[i] == StateManager.GetInt(m_ladderVar)) {
-                active = false;
+                blocked = false;
                 break;
             }
         }
-        if(active || (m_otherVar != string.Empty && StateManager.GetBool(m_otherVar))) {
+        if(blocked || (m_otherVar != string.Empty && StateManager.GetBool(m_otherVar))) {
             Layer.SetLayerRecursive(gameObject, Layer.GetIgnore(gameObject));
         } else {
             Layer.SetLayerRecursive(gameObject, Layer.GetDefault(gameObject));
