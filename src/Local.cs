@@ -37,9 +37,8 @@ public class LocalTextTester : MonoBehaviour
    {
       // Removes the collider from the summary overlay so it doesn't catch clicks meant for this
       // screen; throws if no object by that exact name exists.
-      GameObject ScreenoverlayPrefab = GameObject.Find("/ Summary Display(Clone)"); 
-      MeshCollider scCollider = ScreenoverlayPrefab.GetComponent<MeshCollider>();
-      GameObject.Destroy(scCollider);
+      GameObject summaryDisplay = GameObject.Find("/ Summary Display(Clone)"); 
+      GameObject.Destroy(summaryDisplay.GetComponent<MeshCollider>());
    }
 
    protected string m_filter = string.Empty;
