@@ -152,25 +152,25 @@ public class LocalTextTester : MonoBehaviour
                   for (int j = 0; j < lines.Length; j++)
                   {
                      SubtitleLine subtitleLine = lines[j];
-                     string text2 = LocalText.Get(subtitleLine.text);
-                     if(text2.Contains(m_filter))
+                     string text = LocalText.Get(subtitleLine.text);
+                     if(text.Contains(m_filter))
                      {
                         if(m_last == counter)
                         {
                            GUI.color = Color.green;
                         }
-                        if (GUILayout.Button(text2, labelStyle) || (next && m_last == (counter-1)))
+                        if (GUILayout.Button(text, labelStyle) || (next && m_last == (counter-1)))
                         {
                            // Builds a throwaway one-line subtitle holding the already translated
                            // text, shown from 0 to 1200 seconds so it stays on screen until
                            // replaced.
-                           SubtitledAudio subtitledAudio2 = (SubtitledAudio)ScriptableObject.CreateInstance(typeof(SubtitledAudio));
-                           subtitledAudio2.lines = new SubtitleLine[1];
-                           subtitledAudio2.lines[0] = new SubtitleLine();
-                           subtitledAudio2.lines[0].text = text2;
-                           subtitledAudio2.lines[0].startTime = 0f;
-                           subtitledAudio2.lines[0].endTime = 1200f;
-                           Subtitles.PlaySubtitle(subtitledAudio2);
+                           SubtitledAudio shownSubtitle = (SubtitledAudio)ScriptableObject.CreateInstance(typeof(SubtitledAudio));
+                           shownSubtitle.lines = new SubtitleLine[1];
+                           shownSubtitle.lines[0] = new SubtitleLine();
+                           shownSubtitle.lines[0].text = text;
+                           shownSubtitle.lines[0].startTime = 0f;
+                           shownSubtitle.lines[0].endTime = 1200f;
+                           Subtitles.PlaySubtitle(shownSubtitle);
                            m_last = counter;
                            next = false;
                         }
@@ -182,30 +182,30 @@ public class LocalTextTester : MonoBehaviour
                break;
             case LocalTextTesterMode.OBJS:
                GUILayout.Label("OBJS");
-               foreach (HOSceneKeys hOSceneKey in this.m_hoKeys)
+               foreach (HOSceneKeys sceneKeys in this.m_hoKeys)
                {
                   // Repeated keys within one scene set are listed once, but showing that entry
                   // adds the label once per occurrence; e.g. a key listed three times yields three
                   // labels.
                   List<string> uniqueKeys = new List<string>();
-                  foreach (string key in hOSceneKey.keys)
+                  foreach (string key in sceneKeys.keys)
                   {
                      if (!uniqueKeys.Contains(key))
                      {
                         uniqueKeys.Add (key);
-                        string text2 = LocalText.Get(key);
-                        if (text2.Contains (m_filter))
+                        string text = LocalText.Get(key);
+                        if (text.Contains (m_filter))
                         {
                            if (m_last == counter)
                            {
                               GUI.color = Color.green;
                            }
-                           if (GUILayout.Button (text2, labelStyle) || (next && m_last == (counter - 1)))
+                           if (GUILayout.Button (text, labelStyle) || (next && m_last == (counter - 1)))
                            {
                               this.m_hoLabel.Clear ();
-                              for (int count = Array.FindAll(hOSceneKey.keys, s=>s == key).Length; count > 0; count--)
+                              for (int count = Array.FindAll(sceneKeys.keys, s=>s == key).Length; count > 0; count--)
                               {
-                                 this.m_hoLabel.Add (text2);
+                                 this.m_hoLabel.Add (text);
                               }
                               this.m_hoLabel.UpdateName ();
                               m_last = counter;
