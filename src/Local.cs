@@ -225,11 +225,11 @@ public class LocalTextTester : MonoBehaviour
       }
       // Drawn outside the hidden check, so these two buttons stay visible when the panel is
       // hidden.
-      if (GUI.Button(new Rect((float)(Screen.width - 100), (float)(Screen.height - 100), 100f, 50f), "Fullscreen"))
+      if (GUI.Button(new Rect(Screen.width - 100, Screen.height - 100, 100f, 50f), "Fullscreen"))
       {
          Screen.fullScreen = !Screen.fullScreen;
       }
-      if (GUI.Button(new Rect((float)(Screen.width - 100), (float)(Screen.height - 50), 100f, 50f), "Exit"))
+      if (GUI.Button(new Rect(Screen.width - 100, Screen.height - 50, 100f, 50f), "Exit"))
       {
          Application.Quit();
       }
