@@ -73,8 +73,7 @@ public class Lightning : MonoBehaviour, IStateListener {
 				break;
 			}
 			
-			// Halt leaves the sprite at its current colour, since zero stays true but the loop
-			// stops early.
+			// Halt ends the fade early; zero stays true, so the sprite goes black at once.
 			if ( m_halt )
 				break;
 			
