@@ -7,7 +7,7 @@ public class MicroficheKeypad : MonoBehaviour {
 	public AudioClip m_sfx;
 
 	/// <summary>
-	/// Shifts entry in from the right: 1, 2, 3 pressed gives 321 across digits 2, 1, 0.
+	/// Shifts each entry in at digit 0: pressing 1, 2, 3 leaves digits 0, 1, 2 holding 3, 2, 1.
 	/// </summary>
 	protected void OnInputDown() {
 		AudioManager.PlaySFX(m_sfx);
