@@ -45,11 +45,10 @@ public class LocalText : MonoBehaviour
     public TextAsset m_keysFile;
 
     /// <summary>
-    /// The framework supports 4 different localization modes:
-    /// Off,
-    /// Context - Replaces the phrase with a special case label, using the key within the two underscores.
-    /// Development - Replaces the phrase with the key.
-    /// Production - Loads the phrase from a file.
+    /// The framework supports 3 different localization modes:
+    /// Off - Returns the key itself.
+    /// Development - Loads the phrase from a file, falling back to the key.
+    /// On - Loads the phrase from a file.
     /// </summary>
     public LocalizationMode m_mode;
 
@@ -125,8 +124,7 @@ public class LocalText : MonoBehaviour
     }
 
     /// <summary>
-    /// The main method call. This doesn't have to be used - TextLocalizer attaches the values to UILabels automatically,
-    /// but if you want to do a String replace you can use this method to get the phrase.
+    /// The main method call: use this method to get the phrase for a key.
     /// </summary>
     public static string Get(string key)
     {
