@@ -31,10 +31,9 @@ public class PandoraOrb : MonoBehaviour
 
 	protected void Start()
 	{
-		MetaState component = base.GetComponent<MetaState>();
 		// State 1 means this orb is activated.
-		bool flag = component.State == 1;
-		if (!flag)
+		bool isActivated = base.GetComponent<MetaState>().State == 1;
+		if (!isActivated)
 		{
 			this.m_additiveGlow.gameObject.active = false;
 			this.m_electricEffect.gameObject.active = false;
@@ -50,7 +49,7 @@ public class PandoraOrb : MonoBehaviour
 		// An orb can be clicked only while its state differs from the phase: inactive orbs before
 		// the endgame, active ones during it. Otherwise it goes to layer 2, the layer clicked orbs
 		// are moved to.
-		if (flag && !StateManager.GetBool("orb_isEndgame") || !flag && StateManager.GetBool("orb_isEndgame"))
+		if (isActivated && !StateManager.GetBool("orb_isEndgame") || !isActivated && StateManager.GetBool("orb_isEndgame"))
 		{
 			Layer.SetLayerRecursive(base.gameObject, 2);
 		}
@@ -77,15 +76,15 @@ public class PandoraOrb : MonoBehaviour
 			Layer.SetLayerRecursive(base.gameObject, 2);
 			StateManager.Set("orb_deactivated_count", StateManager.GetInt("orb_deactivated_count") + 1);
 			StateManager.Set(this.m_deactivatedVar, true);
-			int num = StateManager.GetInt("orb_deactivated_count");
+			int deactivatedCount = StateManager.GetInt("orb_deactivated_count");
 			// On the tenth deactivation the current node name is saved.
-			if (num == 10)
+			if (deactivatedCount == 10)
 			{
 				StateManager.Set("orb_savedLocation", Node.CurrentNode.NodeName );
 			}
 			// Counts are 1-based and the action arrays 0-based: the tenth deactivation plays index
 			// 9.
-			PandoraOrbActions.PlayDeactivation(num - 1);
+			PandoraOrbActions.PlayDeactivation(deactivatedCount - 1);
 			this.Disable();
 		}
 		else
@@ -94,14 +93,14 @@ public class PandoraOrb : MonoBehaviour
 			Layer.SetLayerRecursive(base.gameObject, 2);
 			StateManager.Set("orb_active_count", StateManager.GetInt("orb_active_count") + 1);
 			StateManager.Set(this.m_activatedVar, true);
-			int num = StateManager.GetInt("orb_active_count");
+			int activatedCount = StateManager.GetInt("orb_active_count");
 			// Activations 1 to 8 play their own queues, the ninth branches on the ring, and any
 			// later one plays the final activation.
-			if (num < 9)
+			if (activatedCount < 9)
 			{
-				PandoraOrbActions.PlayActivation(num - 1);
+				PandoraOrbActions.PlayActivation(activatedCount - 1);
 			}
-			else if (num == 9)
+			else if (activatedCount == 9)
 			{
 				if (StateManager.GetBool("quest_has_ring"))
 				{
