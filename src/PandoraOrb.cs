@@ -38,7 +38,7 @@ public class PandoraOrb : MonoBehaviour
 			this.m_additiveGlow.gameObject.active = false;
 			this.m_electricEffect.gameObject.active = false;
 		}
-		if (!StateManager.GetBool("arkDestructing"))
+		if (!StateManager.GetBool(m_destructVar))
 		{
 			this.m_electricEffect.gameObject.active = false;
 		}
@@ -49,13 +49,13 @@ public class PandoraOrb : MonoBehaviour
 		// An orb can be clicked only while its state differs from the phase: inactive orbs before
 		// the endgame, active ones during it. Otherwise it goes to layer 2, the layer clicked orbs
 		// are moved to.
-		if (isActivated && !StateManager.GetBool("orb_isEndgame") || !isActivated && StateManager.GetBool("orb_isEndgame"))
+		if (isActivated && !StateManager.GetBool(m_endgameVar) || !isActivated && StateManager.GetBool(m_endgameVar))
 		{
 			Layer.SetLayerRecursive(base.gameObject, 2);
 		}
 		// Replays the post-final sequence on entering the scene after the bomb cutscene until its
 		// one-shot flag is set.
-		if (StateManager.GetBool("Visited_bomb_cutscene") && !StateManager.GetBool("orb_escapeSequence"))
+		if (StateManager.GetBool(m_postBombVar) && !StateManager.GetBool(m_postBombOneShotFiredVar))
 		{
 			PandoraOrbActions.PlayPostFinalDeactivation();
 		}
@@ -71,12 +71,12 @@ public class PandoraOrb : MonoBehaviour
 	/// </summary>
 	protected void OnInputUp(Vector2 position)
 	{
-		if (StateManager.GetBool("orb_isEndgame"))
+		if (StateManager.GetBool(m_endgameVar))
 		{
 			Layer.SetLayerRecursive(base.gameObject, 2);
-			StateManager.Set("orb_deactivated_count", StateManager.GetInt("orb_deactivated_count") + 1);
+			StateManager.Set(m_deactivatedCountVar, StateManager.GetInt(m_deactivatedCountVar) + 1);
 			StateManager.Set(this.m_deactivatedVar, true);
-			int deactivatedCount = StateManager.GetInt("orb_deactivated_count");
+			int deactivatedCount = StateManager.GetInt(m_deactivatedCountVar);
 			// On the tenth deactivation the current node name is saved.
 			if (deactivatedCount == 10)
 			{
@@ -91,9 +91,9 @@ public class PandoraOrb : MonoBehaviour
 		{
 			StateManager.Set("orb_foundAny", true);
 			Layer.SetLayerRecursive(base.gameObject, 2);
-			StateManager.Set("orb_active_count", StateManager.GetInt("orb_active_count") + 1);
+			StateManager.Set(m_activatedCountVar, StateManager.GetInt(m_activatedCountVar) + 1);
 			StateManager.Set(this.m_activatedVar, true);
-			int activatedCount = StateManager.GetInt("orb_active_count");
+			int activatedCount = StateManager.GetInt(m_activatedCountVar);
 			// Activations 1 to 8 play their own queues, the ninth branches on the ring, and any
 			// later one plays the final activation.
 			if (activatedCount < 9)
@@ -125,7 +125,7 @@ public class PandoraOrb : MonoBehaviour
 		// Fades to white, switches the glow on while the screen is covered, then fades back.
 		yield return FullscreenFader.FadeCustom(1f, 0.2f, Color.white);
 		this.m_additiveGlow.gameObject.active = true;
-		if (StateManager.GetBool("arkDestructing"))
+		if (StateManager.GetBool(m_destructVar))
 		{
 			this.m_additiveGlow.Double();
 			this.m_electricEffect.gameObject.active = true;
