@@ -51,7 +51,7 @@ public class PandoraOrb : MonoBehaviour
 		// are moved to.
 		if (isActivated && !StateManager.GetBool(m_endgameVar) || !isActivated && StateManager.GetBool(m_endgameVar))
 		{
-			Layer.SetLayerRecursive(base.gameObject, 2);
+			Layer.SetLayerRecursive(base.gameObject, Layer.NON_INTERACTIVE);
 		}
 		// Replays the post-final sequence on entering the scene after the bomb cutscene until its
 		// one-shot flag is set.
@@ -73,7 +73,7 @@ public class PandoraOrb : MonoBehaviour
 	{
 		if (StateManager.GetBool(m_endgameVar))
 		{
-			Layer.SetLayerRecursive(base.gameObject, 2);
+			Layer.SetLayerRecursive(base.gameObject, Layer.NON_INTERACTIVE);
 			StateManager.Set(m_deactivatedCountVar, StateManager.GetInt(m_deactivatedCountVar) + 1);
 			StateManager.Set(this.m_deactivatedVar, true);
 			int deactivatedCount = StateManager.GetInt(m_deactivatedCountVar);
@@ -90,7 +90,7 @@ public class PandoraOrb : MonoBehaviour
 		else
 		{
 			StateManager.Set("orb_foundAny", true);
-			Layer.SetLayerRecursive(base.gameObject, 2);
+			Layer.SetLayerRecursive(base.gameObject, Layer.NON_INTERACTIVE);
 			StateManager.Set(m_activatedCountVar, StateManager.GetInt(m_activatedCountVar) + 1);
 			StateManager.Set(this.m_activatedVar, true);
 			int activatedCount = StateManager.GetInt(m_activatedCountVar);

@@ -81,9 +81,9 @@ public class PinchZoom : MonoBehaviour
 		{
 			// Layer 2 is Unity's Ignore Raycast, so the replayed input passes through this object
 			// to what lies beneath.
-			gameObject.layer = 2;
+			gameObject.layer = Layer.NON_INTERACTIVE;
 			HybridInput.ProcessInput(1, Camera.main.WorldToScreenPoint(m_redoInputPosition));
-			gameObject.layer = 0;
+			gameObject.layer = Layer.DEFAULT;
 		}
 	}
 	
@@ -98,7 +98,7 @@ public class PinchZoom : MonoBehaviour
 		// input.
 		if( DisplayMetrics.LargeScreen)
 		{
-			gameObject.layer = 2;			
+			gameObject.layer = Layer.NON_INTERACTIVE;			
 			Debug.Log("On a large screen");
 		}
 	}

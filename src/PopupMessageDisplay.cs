@@ -49,7 +49,7 @@ public class PopupMessageDisplay : MonoBehaviour
 		m_showing = true;
 
 		// Layer 0 lets the popup take input while shown; layer 2 hides it from input again.
-		Layer.SetLayerRecursive(gameObject, 0);
+		Layer.SetLayerRecursive(gameObject, Layer.DEFAULT);
 		m_backdropSprite.FadeToSpriteUV(m_backdropSpriteUV, 0.25f);
 
 		text.Visible = true;
@@ -79,7 +79,7 @@ public class PopupMessageDisplay : MonoBehaviour
 		for (int i = 0; i < m_emitters.Length; ++i)
 			m_emitters[i].emit = false;
 
-		Layer.SetLayerRecursive(gameObject, 2);
+		Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
 
 		m_showing = false;
 	}
@@ -96,7 +96,7 @@ public class PopupMessageDisplay : MonoBehaviour
 		else
 			Debug.Log("Multiple instances of PopupMessageDisplay.");
 
-		Layer.SetLayerRecursive(gameObject, 2);
+		Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
 		
 		for (int i = 0; i < m_emitters.Length; ++i)
 			m_emitters[i].emit = false;

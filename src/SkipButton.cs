@@ -33,7 +33,7 @@ public class SkipButton : MonoBehaviour {
 	}
 	
 	protected void InstanceShow() {
-		Layer.SetLayerRecursive(gameObject, 0);
+		Layer.SetLayerRecursive(gameObject, Layer.DEFAULT);
 		m_enabled = true;
 		Sprite s = GetComponent<Sprite>();
 		// Only an active object can run the fade, so an inactive one is set directly.
@@ -45,7 +45,7 @@ public class SkipButton : MonoBehaviour {
 	}
 	
 	protected void InstanceHide() {
-		Layer.SetLayerRecursive(gameObject, 2);
+		Layer.SetLayerRecursive(gameObject, Layer.NON_INTERACTIVE);
 		m_enabled = false;
 		Sprite s = GetComponent<Sprite>();
 		if(gameObject.active) {

@@ -28,7 +28,7 @@ public class SkippableLockout : MonoBehaviour
 	public static void Add()
 	{
 		m_instance.m_count++;
-		Layer.SetLayerRecursive(m_instance.gameObject, 0);
+		Layer.SetLayerRecursive(m_instance.gameObject, Layer.DEFAULT);
 
 		if (m_instance.m_count == 1)
 		{
@@ -50,7 +50,7 @@ public class SkippableLockout : MonoBehaviour
 		// Subtract drives the count negative and only logs.
 		if (m_instance.m_count == 0)
 		{
-			Layer.SetLayerRecursive(m_instance.gameObject, 2);
+			Layer.SetLayerRecursive(m_instance.gameObject, Layer.NON_INTERACTIVE);
 
 			LastLockoutEndTime = Time.time;
 
