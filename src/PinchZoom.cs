@@ -82,7 +82,7 @@ public class PinchZoom : MonoBehaviour
 			// Layer 2 is Unity's Ignore Raycast, so the replayed input passes through this object
 			// to what lies beneath.
 			gameObject.layer = Layer.NON_INTERACTIVE;
-			HybridInput.ProcessInput(1, Camera.main.WorldToScreenPoint(m_redoInputPosition));
+			HybridInput.ProcessInput(HybridInput.InputDown, Camera.main.WorldToScreenPoint(m_redoInputPosition));
 			gameObject.layer = Layer.DEFAULT;
 		}
 	}
