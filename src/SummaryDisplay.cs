@@ -14,7 +14,7 @@ public class SummaryDisplay : PopupMessageDisplay
 		m_showing = true;
 		
 		// Layer 0 while showing; it goes back to layer 2 once dismissed.
-		Layer.SetLayerRecursive (gameObject, 0);
+		Layer.SetLayerRecursive (gameObject, Layer.DEFAULT);
 		m_backdropSprite.FadeToSpriteUV (m_backdropSpriteUV, 0.25f);
 		text.Visible = true;
 		text.Text = LocalText.Get (Stringx.InterpretEscapeStrings (pm.key));
@@ -44,7 +44,7 @@ public class SummaryDisplay : PopupMessageDisplay
 			m_emitters [i].emit = false;
 		}
 		
-		Layer.SetLayerRecursive (gameObject, 2);
+		Layer.SetLayerRecursive (gameObject, Layer.NON_INTERACTIVE);
 		
 		m_showing = false;
 	}
