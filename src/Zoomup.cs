@@ -107,7 +107,7 @@ public class Zoomup : MonoBehaviour
 	
 		// While opening, the blocker sits at z -2000 and takes input, so nothing behind it can be
 		// clicked mid-transition.
-		m_blocker.layer = 0;
+		m_blocker.layer = Layer.DEFAULT;
 		SetBlockerZ(-2000);
 		m_frame.enabled = true;
 
