@@ -181,10 +181,10 @@ public class SystemGUI : MonoBehaviour
 			if (ScreenLetterboxed) {
 				// Uniform scaling keeps the 4:3 aspect. On a 2048x1536 screen the ratio is (2,2);
 				// without letterboxing a 1280x800 screen gives (1.25, 1.04).
-				float uniform = Mathf.Min(((float)Screen.width)/1024f, ((float)Screen.height)/768f);
+				float uniform = Mathf.Min(Screen.width/1024f, Screen.height/768f);
 				return new Vector2(uniform, uniform);
 			}
-			return new Vector2(((float)Screen.width)/1024f, ((float)Screen.height)/768f);
+			return new Vector2(Screen.width/1024f, Screen.height/768f);
 		}
 	}
 
@@ -197,7 +197,7 @@ public class SystemGUI : MonoBehaviour
 	public static Vector2 GUIOrigin {
 		get {
 			if (ScreenLetterboxed) {
-				return (new Vector2((float)Screen.width,(float)Screen.height) - Vector2.Scale(new Vector2(1024f, 768f), ResolutionRatio))/2f;
+				return (new Vector2(Screen.width,Screen.height) - Vector2.Scale(new Vector2(1024f, 768f), ResolutionRatio))/2f;
 			}
 			return Vector2.zero;
 		}
