@@ -7,16 +7,16 @@ public static class Stringx
 	/// </summary>
 	public static string InterpretEscapeStrings(this string s)
 	{
-		char[] chArray = s.ToCharArray();
-		char[] trans = new char[chArray.Length];
+		char[] chars = s.ToCharArray();
+		char[] trans = new char[chars.Length];
 		bool seenBackslash = false;
 		int i = 0;
-		for (int j = 0; j < chArray.Length; j++)
+		for (int j = 0; j < chars.Length; j++)
 		{
 			if (seenBackslash)
 			{
 				seenBackslash = false;
-				switch (chArray[j])
+				switch (chars[j])
 				{
 				    case 'n':
 				        trans[i] = '\n';
@@ -39,13 +39,13 @@ public static class Stringx
 				}
 				i++;
 			}
-			else if (chArray[j] == '\\')
+			else if (chars[j] == '\\')
 			{
 				seenBackslash = true;
 			}
 			else
 			{
-				trans[i] = chArray[j];
+				trans[i] = chars[j];
 				i++;
 			}
 		}
