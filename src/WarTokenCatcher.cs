@@ -24,14 +24,14 @@ public class WarTokenCatcher : ItemUser
 
 	public override List<InventoryItem> DesiredItems ()
 	{
-		List<InventoryItem> temp = new List<InventoryItem> ();
+		List<InventoryItem> desired = new List<InventoryItem> ();
 		// On layer 10 the catcher asks for no items.
 		if (gameObject.layer == 10) {
-			return temp;
+			return desired;
 		}
 		foreach (InventoryItem item in m_tokens) {
-			temp.Add (item);
+			desired.Add (item);
 		}
-		return temp;
+		return desired;
 	}
 }
