@@ -116,7 +116,7 @@ public static class FirstScene
 		fader.GetComponent<MeshRenderer>().material.color = new Color(0, 0, 0, 0);
 		fader.AddComponent<FullscreenFader>();
 		GameObject lockout = Box(Child(root, "Skippable Lockout", new Vector3(0, 0, -8)), 1024, 768);
-		lockout.layer = 2;
+		lockout.layer = Layer.NON_INTERACTIVE;
 		lockout.AddComponent<SkippableLockout>();
 		root.AddComponent<Cheats>();
 		root.AddComponent<OpenWebpageOnQuit>();
