@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (3.x API): the immediate-mode GUI. Nothing is drawn: each call adds
 // its text to the host's record of the frame (Player.Screen), and buttons, toggles, sliders and text
 // fields answer from the host's input for the frame (Player.Click/Type/Slide, or a tap inside a rect).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
