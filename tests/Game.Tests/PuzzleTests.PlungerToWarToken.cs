@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests3 : GameTest
+public partial class PuzzleTests : GameTest
 {
 	// ---- 54 plungers ----
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests1 : GameTest
+public partial class PuzzleTests : GameTest
 {
 	// ---- 40 bridge lights-out ----
 

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests2 : GameTest
+public partial class PuzzleTests : GameTest
 {
 	// ---- 47 jigsaw ----
 
