@@ -63,7 +63,7 @@ public class CreditsTests : GameTest
 	}
 }
 
-/// <summary>Job 11: the web page opened when the game quits.</summary>
+/// <summary>The web page opened when the game quits.</summary>
 public class QuitPageTests : GameTest
 {
 	[Theory]

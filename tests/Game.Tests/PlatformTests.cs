@@ -7,7 +7,7 @@ using Xunit;
 
 public class PlatformTests : GameTest
 {
-	// ---- 15: platform services ----
+	// ---- platform services ----
 
 	[Fact]
 	public void MenuAdsAnalyticsMailSupportRatingTeaserAndExitToTitleReachThePlatform()
@@ -61,7 +61,7 @@ public class PlatformTests : GameTest
 		Assert.Equal(library, Player.Screen.Contains("[" + SystemGUI.kSupportKey + "]"));
 	}
 
-	// ---- 16: sideloading ----
+	// ---- sideloading ----
 
 	[Fact]
 	public void DownloadScreenFetchesTheBundlesRetriesAfterAnErrorAndNodeUsesTheGameInitPrefabs()

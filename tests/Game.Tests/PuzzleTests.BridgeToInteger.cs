@@ -3,7 +3,7 @@ using Xunit;
 
 public partial class PuzzleTests : GameTest
 {
-	// ---- 40 bridge lights-out ----
+	// ---- bridge lights-out ----
 
 	[Fact]
 	public void BridgeLightsEveryTileThroughTheZoomupAndSavesTheSolve()
@@ -52,7 +52,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 41 constellation ----
+	// ---- constellation ----
 
 	[Fact]
 	public void ConstellationLocksStarsDroppedOnTheirGoalAndCompletes()
@@ -92,7 +92,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 42 decanting ----
+	// ---- decanting ----
 
 	[Fact]
 	public void DecantingPoursUntilTheGoalLevelThenSavesAndLeaves()
@@ -165,7 +165,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 43 gate lights ----
+	// ---- gate lights ----
 
 	[Fact]
 	public void GateButtonsToggleTheirLightsAndAllLitOpensTheGate()
@@ -210,7 +210,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 44 Towers of Hanoi ----
+	// ---- Towers of Hanoi ----
 
 	[Fact]
 	public void HanoiRefusesABigPieceOnASmallOneAndCompletesOnTheGoalPost()
@@ -257,7 +257,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 45 hex circuit ----
+	// ---- hex circuit ----
 
 	[Fact]
 	public void HexCircuitConductsOnceTheBrokenPieceIsRepairedAndTurned()
@@ -318,7 +318,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 46 integer sliders ----
+	// ---- integer sliders ----
 
 	[Fact]
 	public void IntegerSlidersOpenOnlyOnceTheCodeIsKnown()

@@ -4,7 +4,7 @@ using Xunit;
 
 public partial class PuzzleTests : GameTest
 {
-	// ---- 47 jigsaw ----
+	// ---- jigsaw ----
 
 	[Fact]
 	public void JigsawTakesItsPiecesFromTheInventoryAndCompletesWhenAllAreLocked()
@@ -64,7 +64,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 48 laser grid ----
+	// ---- laser grid ----
 
 	[Fact]
 	public void LaserGridRunsEveryLevelToTheLastThenSavesAndLeaves()
@@ -121,7 +121,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 49 eye sockets ----
+	// ---- eye sockets ----
 
 	[Fact]
 	public void EyeSocketTakesBothEyesInEitherOrderAndRefusesOtherItems()
@@ -163,7 +163,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 50 Maus sliders ----
+	// ---- Maus sliders ----
 
 	[Fact]
 	public void MausLeverResetsTheSlidersUntilTheClueIsHeldThenOpens()
@@ -212,7 +212,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 51 microfiche ----
+	// ---- microfiche ----
 
 	[Fact]
 	public void MicroficheShowsTheCrestOnlyForTheRightCodeWithAllClues()
@@ -275,7 +275,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 52 eight queens ----
+	// ---- eight queens ----
 
 	[Fact]
 	public void QueensDroppedOnAttackedTilesReturnAndEightSafeQueensComplete()
@@ -329,7 +329,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 53 peg skip ----
+	// ---- peg skip ----
 
 	[Fact]
 	public void PegSkipNeedsPowerRefusesBlockedPegsResetsByLeverAndCompletes()

@@ -3,7 +3,7 @@ using Xunit;
 
 public partial class PuzzleTests : GameTest
 {
-	// ---- 54 plungers ----
+	// ---- plungers ----
 
 	[Fact]
 	public void PlungersWakeAtFivePlacedAndSolveOnlyWithTheCrest()
@@ -54,7 +54,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 55 safe ----
+	// ---- safe ----
 
 	[Fact]
 	public void SafeOpensOnTheGoalSymbolsAndAWrongPressSpinsTheWheels()
@@ -115,7 +115,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 56 gem slide ----
+	// ---- gem slide ----
 
 	[Fact]
 	public void GemSlideTurnsItsRingAndCompletesOnlyOnceTheDolphinFixedIt()
@@ -173,7 +173,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 57 spot the difference ----
+	// ---- spot the difference ----
 
 	[Fact]
 	public void SpotTheDifferenceCountsDownFindsAndCompletesAtNone()
@@ -208,7 +208,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 58 traffic grid ----
+	// ---- traffic grid ----
 
 	[Fact]
 	public void TrafficCarsSlideOnlyIntoFreeCellsAndTheGoalCarOutCompletes()
@@ -257,7 +257,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 59 Pandora orbs ----
+	// ---- Pandora orbs ----
 
 	[Theory]
 	[InlineData(false)]
@@ -320,7 +320,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 60 teleport arch ----
+	// ---- teleport arch ----
 
 	[Fact]
 	public void TeleportArchPlaysNoPowerUntilPoweredThenTeleportsOnce()
@@ -355,7 +355,7 @@ public partial class PuzzleTests : GameTest
 		Assert.Empty(Player.Exceptions);
 	}
 
-	// ---- 61 war statue and tokens ----
+	// ---- war statue and tokens ----
 
 	[Fact]
 	public void WarTokenDroppedOnTheStatueStartsItsQueueAndTheStatueStepsUpToTheRing()

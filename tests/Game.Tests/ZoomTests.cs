@@ -5,7 +5,7 @@ using Xunit;
 
 public class ZoomTests : GameTest
 {
-	// ---- 22: zoomup close-ups ----
+	// ---- zoomup close-ups ----
 
 	[Fact]
 	public void ZoomupOpensFromItsHotspotTakesInputAndATapOutsideClosesIt()
@@ -54,7 +54,7 @@ public class ZoomTests : GameTest
 		Assert.Equal("320 240 384 288", R(s.Zoomup.camera.pixelRect));
 	}
 
-	// ---- 23: pinch-zoom and pan ----
+	// ---- pinch-zoom and pan ----
 
 	[Fact]
 	public void TwoFingersZoomOneFingerPansAndATapIsReplayedToWhatLiesBeneath()
@@ -103,7 +103,7 @@ public class ZoomTests : GameTest
 		Assert.Equal(new[] { "down (50.0, 40.0)", "up (50.0, 40.0)" }, s.Item.Got);
 	}
 
-	// ---- 24: completion fanfare, fullscreen fades, tip icons ----
+	// ---- completion fanfare, fullscreen fades, tip icons ----
 
 	[Fact]
 	public void FanfareShowsItsEffectFadesDarkenTheScreenAndTipIconsFade()
@@ -170,7 +170,7 @@ public class ZoomTests : GameTest
 		Assert.Equal(new Color(1, 1, 1, 0), fader.renderer.material.color);
 	}
 
-	// ---- 26: meta state ----
+	// ---- meta state ----
 
 	[Fact]
 	public void MetaStateChangeReachesThePuzzleAndItsPieces()
