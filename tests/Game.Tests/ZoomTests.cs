@@ -19,7 +19,7 @@ public class ZoomTests : GameTest
 
 		Player.Run(0.3f);
 		Assert.Same(s.Zoomup, Zoomup.Current);
-		Assert.Equal("128 96 768 576", R(s.Zoomup.camera.pixelRect));
+		Assert.Equal("128 96 768 576", Text(s.Zoomup.camera.pixelRect));
 		Assert.True(s.Zoomup.camera.enabled && s.Frame.enabled);
 		Assert.Equal(new[] { 9, 8 }, new[] { s.Root.layer, s.Lever.gameObject.layer });
 		Assert.Equal(new[] { "OnZoomupBeganOpening", "OnZoomupFinishedOpening" }, s.Messages.Got);
@@ -30,7 +30,7 @@ public class ZoomTests : GameTest
 		Assert.Empty(s.Hotspot.Got);
 		Player.Run(0.6f);
 		Assert.Null(Zoomup.Current);
-		Assert.Equal("212 584 2 2", R(s.Zoomup.camera.pixelRect));
+		Assert.Equal("212 584 2 2", Text(s.Zoomup.camera.pixelRect));
 		Assert.False(s.Zoomup.camera.enabled || s.Frame.enabled);
 		Assert.Equal(new[] { 11, 10, 2 }, new[] { s.Root.layer, s.Lever.gameObject.layer, s.Blocker.layer });
 		Assert.Equal("OnZoomupFinishedClosing", s.Messages.Got[2]);
@@ -51,7 +51,7 @@ public class ZoomTests : GameTest
 		Assert.Empty(s.Hotspot.Got);
 		Assert.Empty(s.Lever.Got);
 		Assert.Same(s.Zoomup, Zoomup.Current);
-		Assert.Equal("320 240 384 288", R(s.Zoomup.camera.pixelRect));
+		Assert.Equal("320 240 384 288", Text(s.Zoomup.camera.pixelRect));
 	}
 
 	// ---- pinch-zoom and pan ----
@@ -80,11 +80,11 @@ public class ZoomTests : GameTest
 		Player.Step(30);
 		Assert.Equal(2.4f, s.Target.localScale.x, 3);
 
-		Player.Touches(T(0, new Vector2(-200, 0), TouchPhase.Began));
-		Player.Touches(T(0, new Vector2(400, 0), TouchPhase.Moved));
+		Player.Touches(Finger(0, new Vector2(-200, 0), TouchPhase.Began));
+		Player.Touches(Finger(0, new Vector2(400, 0), TouchPhase.Moved));
 		Player.Step(2);
 		Assert.Equal(600f, s.Target.position.x, 1);	// window 400 * 1.4 plus the overdrive
-		Player.Touches(T(0, new Vector2(400, 0), TouchPhase.Ended));
+		Player.Touches(Finger(0, new Vector2(400, 0), TouchPhase.Ended));
 		Player.Step(2);
 		Assert.Equal(560f, s.Target.position.x, 1);
 		Assert.Empty(s.Item.Got);	// a drag is not replayed as a tap
@@ -293,29 +293,29 @@ public class ZoomTests : GameTest
 		return s;
 	}
 
-	static Touch T(int finger, Vector2 world, TouchPhase phase)
+	static Touch Finger(int finger, Vector2 world, TouchPhase phase)
 	{
 		return new Touch(finger, ScreenOf(world), phase);
 	}
 
 	static void Pinch(Vector2 a0, Vector2 b0, Vector2 a1, Vector2 b1)
 	{
-		Player.Touches(T(0, a0, TouchPhase.Began));
-		Player.Touches(T(0, a0, TouchPhase.Stationary), T(1, b0, TouchPhase.Began));
-		Player.Touches(T(0, a1, TouchPhase.Moved), T(1, b1, TouchPhase.Moved));
-		Player.Touches(T(0, a1, TouchPhase.Ended), T(1, b1, TouchPhase.Ended));
+		Player.Touches(Finger(0, a0, TouchPhase.Began));
+		Player.Touches(Finger(0, a0, TouchPhase.Stationary), Finger(1, b0, TouchPhase.Began));
+		Player.Touches(Finger(0, a1, TouchPhase.Moved), Finger(1, b1, TouchPhase.Moved));
+		Player.Touches(Finger(0, a1, TouchPhase.Ended), Finger(1, b1, TouchPhase.Ended));
 		Player.Step(5);
 	}
 
 	static void Swipe(Vector2 from, Vector2 to)
 	{
-		Player.Touches(T(0, from, TouchPhase.Began));
-		Player.Touches(T(0, to, TouchPhase.Moved));
-		Player.Touches(T(0, to, TouchPhase.Ended));
+		Player.Touches(Finger(0, from, TouchPhase.Began));
+		Player.Touches(Finger(0, to, TouchPhase.Moved));
+		Player.Touches(Finger(0, to, TouchPhase.Ended));
 		Player.Step(4);
 	}
 
-	static string R(Rect r)
+	static string Text(Rect r)
 	{
 		return string.Format("{0:0} {1:0} {2:0} {3:0}", r.x, r.y, r.width, r.height);
 	}
