@@ -170,13 +170,6 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
             });
             if(found == null) {
                 negativelist.Add(m_displayList[i]);
-                // Keeps the last slot filled after a removal; 0 when everything fits.
-                if(ScrollOffset + m_itemGraphicSlots.Length > m_displayList.Count - negativelist.Count) {
-                    ScrollOffset = m_displayList.Count - negativelist.Count - m_itemGraphicSlots.Length;
-                    if(ScrollOffset < 0) {
-                        ScrollOffset = 0;
-                    }
-                }
             }
         }
         if(negativelist.Count > 0) {
@@ -186,6 +179,14 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
         for(int i = 0; i < negativelist.Count; i++) {
             // Removed after the loop because removing inside it would skip entries.
             m_displayList.Remove(negativelist[i]);
+        }
+        // Keeps the last slot filled after a removal; 0 when everything fits. Set once the list
+        // is current, so the scroll buttons are lit against the items that are left.
+        if(ScrollOffset + m_itemGraphicSlots.Length > m_displayList.Count) {
+            ScrollOffset = m_displayList.Count - m_itemGraphicSlots.Length;
+            if(ScrollOffset < 0) {
+                ScrollOffset = 0;
+            }
         }
         RebuildDisplay();
     }

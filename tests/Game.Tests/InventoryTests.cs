@@ -65,6 +65,7 @@ public class InventoryTests : GameTest
 		Player.Run(2f);
 		Assert.True(StateManager.GetBool("inv_key"));
 		Assert.Equal(new[] { gem.m_icon, key.m_icon }, bar.Icons());
+		Assert.Equal(new[] { bar.On, bar.Off }, new[] { bar.Left.GetComponent<Sprite>().GetSpriteUV(), bar.Right.GetComponent<Sprite>().GetSpriteUV() });
 		Assert.Empty(Player.Exceptions);
 	}
 
