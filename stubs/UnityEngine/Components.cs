@@ -9,11 +9,10 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public int width = 1, height = 1;
 	}
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Material : Object
@@ -66,7 +65,6 @@ namespace UnityEngine
 				if (!m_instanced) { m_shared = new Material(m_shared); m_instanced = true; }
 				return m_shared;
 			}
-			set { m_shared = value; m_instanced = true; }
 		}
 		internal override void AfterClone() { m_instanced = false; }
 	}
@@ -87,7 +85,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		/// <summary>Corners of the collider's volume in local space.</summary>
 		internal virtual Vector3[] LocalCorners() { return new Vector3[0]; }
 		internal bool Intersect(Ray ray, out float distance)
@@ -137,7 +134,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		internal static Camera s_main;
 		public float orthographicSize = 5f, nearClipPlane = 0.3f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
@@ -146,11 +142,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (s_main && s_main.enabled && s_main.gameObject.activeInHierarchy) return s_main;
 				foreach (Camera c in Player.All<Camera>()) if (c.enabled) return c;
 				return null;
 			}
-			set { s_main = value; }
 		}
 		public Rect pixelRect
 		{
@@ -202,7 +196,6 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public AnimationClip[] clips = new AnimationClip[0];
 		readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		[NonSerialized] AnimationState m_playing;
 		[NonSerialized] float m_startTime;
@@ -214,7 +207,7 @@ namespace UnityEngine
 				AnimationState s;
 				if (!m_states.TryGetValue(name, out s))
 				{
-					AnimationClip c = clip != null && clip.name == name ? clip : Array.Find(clips, x => x != null && x.name == name);
+					AnimationClip c = clip != null && clip.name == name ? clip : null;
 					if (c == null) return null;
 					m_states[name] = s = new AnimationState { m_owner = this, clip = c, name = name };
 				}
@@ -225,7 +218,6 @@ namespace UnityEngine
 		{
 			List<AnimationState> all = new List<AnimationState>();
 			if (clip != null) all.Add(this[clip.name]);
-			foreach (AnimationClip c in clips) if (c != null && c != clip) all.Add(this[c.name]);
 			return all.GetEnumerator();
 		}
 		public bool Play() { return clip != null && Play(clip.name); }
@@ -258,7 +250,6 @@ namespace UnityEngine
 	{
 		public Vector3 position;
 		public float size;
-		public Color color;
 	}
 	public class ParticleEmitter : Component
 	{
@@ -272,7 +263,7 @@ namespace UnityEngine
 			int n = particles.Length;
 			Array.Resize(ref particles, n + count);
 			for (int i = n; i < particles.Length; i++)
-				particles[i] = new Particle { position = transform.position, size = Random.Range(minSize, maxSize), color = Color.white };
+				particles[i] = new Particle { position = transform.position, size = Random.Range(minSize, maxSize) };
 		}
 	}
 

@@ -9,11 +9,10 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public string name = string.Empty;
 		public TextAnchor alignment;
 		public bool wordWrap;
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { if (other != null) { name = other.name; alignment = other.alignment; wordWrap = other.wordWrap; } }
+		public GUIStyle(GUIStyle other) { if (other != null) { alignment = other.alignment; wordWrap = other.wordWrap; } }
 		public static GUIStyle none { get { return new GUIStyle(); } }
 		public static implicit operator GUIStyle(string name) { return GUI.skin.GetStyle(name); }
 	}
@@ -21,12 +20,12 @@ namespace UnityEngine
 	public class GUISkin : ScriptableObject
 	{
 		readonly Dictionary<string, GUIStyle> m_styles = new Dictionary<string, GUIStyle>();
-		public GUIStyle box = new GUIStyle { name = "box" }, button = new GUIStyle { name = "button" };
-		public GUIStyle label = new GUIStyle { name = "label" }, textField = new GUIStyle { name = "textfield" };
+		public GUIStyle box = new GUIStyle(), button = new GUIStyle();
+		public GUIStyle label = new GUIStyle(), textField = new GUIStyle();
 		public GUIStyle GetStyle(string name)
 		{
 			GUIStyle s;
-			if (!m_styles.TryGetValue(name, out s)) m_styles[name] = s = new GUIStyle { name = name };
+			if (!m_styles.TryGetValue(name, out s)) m_styles[name] = s = new GUIStyle();
 			return s;
 		}
 	}
@@ -95,10 +94,8 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) { Text(text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Text(text); }
-		public static void Label(Rect position, Texture image) { }
 		public static bool Button(Rect position, string text) { return Pressed(text, position); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Pressed(text, position); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Pressed(image == null ? "" : image.name, position); }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void BeginGroup(Rect position)
 		{
@@ -119,11 +116,8 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Text(text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Text(text); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { }
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text, null); }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(text, null); }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return GUI.Pressed(image == null ? "" : image.name, null); }
-		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return GUI.Pressed(image == null ? "" : image.name, null); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field(text); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
 		{

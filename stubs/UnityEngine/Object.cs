@@ -56,12 +56,9 @@ namespace UnityEngine
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
 		public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return m_gameObject.GetComponent(t); }
 		public T GetComponentInChildren<T>() where T : class { return m_gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : class { return m_gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponents<T>() where T : class { return m_gameObject.GetComponents<T>(); }
 		public void SendMessage(string method) { m_gameObject.SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { m_gameObject.SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { m_gameObject.SendMessage(method, value, options); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options) { m_gameObject.BroadcastMessage(method, value, options); }
 	}
@@ -103,7 +100,6 @@ namespace UnityEngine
 		internal bool m_active = true, m_keep, m_asset;
 		int m_layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -113,11 +109,13 @@ namespace UnityEngine
 			foreach (Type t in components) AddComponent(t);
 		}
 
+		/// <summary>A bare object for Instantiate: no Transform yet, not registered.</summary>
+		internal GameObject(string name, bool asset) { this.name = name; m_asset = asset; }
+
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
 		public bool activeInHierarchy
@@ -173,12 +171,11 @@ namespace UnityEngine
 				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
 			return null;
 		}
-		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class
+		public T[] GetComponentsInChildren<T>() where T : class
 		{
 			List<T> list = new List<T>();
 			foreach (Transform t in transform.AllBelow())
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+				if (t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
 			return list.ToArray();
 		}
 
@@ -190,7 +187,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options)
 		{
 			foreach (Transform t in transform.AllBelow())
@@ -264,8 +260,6 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return localToWorldMatrix.inverse.MultiplyPoint3x4(p); }

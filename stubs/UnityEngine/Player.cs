@@ -52,7 +52,7 @@ namespace UnityEngine
 			Screen.Clear(); Log.Clear(); Exceptions.Clear(); OpenedURLs.Clear();
 			s_loading = 0; s_pendingLevel = null; s_frame = 0; Quitting = false; BuildingAsset = false;
 			Time.time = 0f; Time.deltaTime = DeltaTime;
-			Input.Reset(); GUI.Reset(); Camera.s_main = null;
+			Input.Reset(); GUI.Reset();
 			Application.loadedLevelName = string.Empty; Application.loadedLevel = 0;
 			Application.systemLanguage = SystemLanguage.English; Application.dataPath = null;
 			Application.internetReachability = NetworkReachability.NotReachable;
@@ -170,6 +170,7 @@ namespace UnityEngine
 		}
 
 		static IEnumerable<MonoBehaviour> Behaviours() { return s_components.OfType<MonoBehaviour>().ToArray(); }
+		static void SendAll(string method, object arg) { foreach (MonoBehaviour b in Behaviours()) if (b.m_awoken && Live(b)) Call(b, method, arg); }
 		static bool Live(MonoBehaviour b) { return !b.m_destroyed && b.enabled && b.m_gameObject.activeInHierarchy; }
 
 		// ---- messages ----
@@ -341,12 +342,9 @@ namespace UnityEngine
 			var made = new List<Component>();
 			foreach (Transform t in source.transform.AllBelow())
 			{
-				GameObject go = (GameObject)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(GameObject));
-				typeof(GameObject).GetField("m_components", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(go, new List<Component>());
-				go.name = t.gameObject.name + (t == source.transform ? "(Clone)" : "");
+				GameObject go = new GameObject(t.gameObject.name + (t == source.transform ? "(Clone)" : ""), asset);
 				go.m_active = t.gameObject.m_active;
 				go.layer = t.gameObject.layer;
-				go.m_asset = asset;
 				map[t.gameObject] = go;
 				foreach (Component c in t.gameObject.m_components)
 				{
@@ -476,12 +474,12 @@ namespace UnityEngine
 			Action build;
 			if (s_scenes.TryGetValue(name, out build)) Load(build);
 			else Debug.Log("Scene " + name + " has no builder: it is empty.");
-			foreach (MonoBehaviour b in Behaviours()) if (b.m_awoken && Live(b)) Call(b, "OnLevelWasLoaded", Application.loadedLevel);
+			SendAll("OnLevelWasLoaded", Application.loadedLevel);
 		}
 
 		internal static void Quit()
 		{
-			foreach (MonoBehaviour b in Behaviours()) if (b.m_awoken && Live(b)) Call(b, "OnApplicationQuit");
+			SendAll("OnApplicationQuit", null);
 			Quitting = true;
 		}
 	}

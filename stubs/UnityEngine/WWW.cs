@@ -111,12 +111,7 @@ namespace UnityEngine
 			Object asset;
 			if (!s_assets.TryGetValue(m_fileName, out assets) || !assets.TryGetValue(name, out asset))
 				return null;
-			if (type.IsInstanceOfType(asset))
-				return asset;
-			GameObject go = asset as GameObject;
-			if (go != null && typeof(Component).IsAssignableFrom(type))
-				return go.GetComponent(type);
-			return null;
+			return Resources.As(asset, type);
 		}
 	}
 
@@ -173,7 +168,6 @@ namespace UnityEngine
 			return request;
 		}
 
-		public override Uri RequestUri { get { return m_uri; } }
 		public override string Method { get { return m_method; } set { m_method = value; } }
 
 		public override WebResponse GetResponse()
