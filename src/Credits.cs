@@ -161,10 +161,7 @@ public class Credits : MonoBehaviour {
 			FindNextStop();
 		}
 		
-		if (!m_transitioning) {
-			m_transitioning = true;
-			SceneLoader.LoadSceneThroughWhite(m_exitToLevel);
-		}
+		OnInputUp();
 	}
 
 	//**************************************************************************
