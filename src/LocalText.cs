@@ -118,8 +118,9 @@ public class LocalText : MonoBehaviour
         {
             // The duplicate check uses the stored, unescaped key, so the first of two keys that
             // unescape alike wins.
-            if (!m_dictionary.ContainsKey(Stringx.InterpretEscapeStrings(keys[idx])))
-                m_dictionary.Add(Stringx.InterpretEscapeStrings(keys[idx]), Stringx.InterpretEscapeStrings(values[idx]));
+            string key = Stringx.InterpretEscapeStrings(keys[idx]);
+            if (!m_dictionary.ContainsKey(key))
+                m_dictionary.Add(key, Stringx.InterpretEscapeStrings(values[idx]));
         }
     }
 
