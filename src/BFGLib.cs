@@ -20,7 +20,6 @@ public class BFGLib : MonoBehaviour
     protected const string kbfgRatingRatedCurrentVersion = "kbfgRatingRatedCurrentVersion";
     protected const string MORE_GAMES_URL = "moreGames/more_games_url";
     protected const string MORE_GAMES_BUNDLE_ID_SUFFIX = "moreGames/more_games_bundle_id_suffix";
-    protected const string SUPPORT_URL = "support/support_url";
     //------------------------------------------------------------
     // Support Functions
     protected static bool? m_newsletterSent;
