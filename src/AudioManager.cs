@@ -19,8 +19,7 @@ public class AudioManager : MonoBehaviour
 	private AudioSource m_voice;
 	private List<AudioSource> m_sfx = new List<AudioSource>();
 
-	// The music the nodes asked for and where it goes on from when it has to start again (after
-	// an override, or after SaveBGMTime).
+	// The music the nodes asked for and where it goes on from when an override ends.
 	private AudioClip m_music;
 	private float m_musicTime;
 	// The clip playing instead of the music, or null.
@@ -121,9 +120,9 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the music in a loop. The music already playing goes on undisturbed; the music saved
-	/// by SaveBGMTime goes on from its saved time; any other starts from the beginning. During an
-	/// override the clip only becomes the music that the end of the override brings back.
+	/// Plays the music in a loop. The music already playing goes on undisturbed; any other starts
+	/// from the beginning. During an override the clip only becomes the music that the end of the
+	/// override brings back.
 	/// </summary>
 	public static void PlayBGM(AudioClip clip)
 	{
@@ -141,10 +140,8 @@ public class AudioManager : MonoBehaviour
 		if (manager.m_bgm.clip == clip && manager.m_bgm.isPlaying)
 			return;
 
-		float time = clip == manager.m_music ? manager.m_musicTime : 0f;
 		manager.m_music = clip;
-		manager.m_musicTime = time;
-		manager.PlayMusic(clip, time);
+		manager.PlayMusic(clip, 0f);
 	}
 
 	/// <summary>
@@ -186,15 +183,12 @@ public class AudioManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Remembers the music playing now and its time, so that the next node's PlayBGM of the same
-	/// music goes on from there after the scene load.
+	/// Called before a scene load. The music's source is kept across the load and loops, so the
+	/// music goes on by itself and the next node's PlayBGM of the same music finds it playing:
+	/// there is no time to save.
 	/// </summary>
 	public static void SaveBGMTime()
 	{
-		if (!s_instance || s_instance.m_override != null)
-			return;
-		s_instance.m_music = s_instance.m_bgm.isPlaying ? s_instance.m_bgm.clip : null;
-		s_instance.m_musicTime = s_instance.m_bgm.time;
 	}
 
 	/// <summary>
