@@ -1,9 +1,8 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
-/// One slot of the find list. It holds the names of the objects still to find under it (several
-/// objects can share a name) and shows the localised name on the TextMesh in its children.
+/// One slot of the find list. It counts the objects still to find under it (several objects can
+/// share a name) and shows the localised name on the TextMesh in its children.
 /// </summary>
 [AddComponentMenu("Hidden Object Scenes/HiddenObjectLabel")]
 public class HiddenObjectLabel : MonoBehaviour
@@ -13,7 +12,7 @@ public class HiddenObjectLabel : MonoBehaviour
 	/// </summary>
 	public string m_name = string.Empty;
 	
-	protected List<string> m_names = new List<string>();
+	protected int m_count = 0;
 	protected bool m_justEmptied = false;
 	
 	public string Name
@@ -23,23 +22,23 @@ public class HiddenObjectLabel : MonoBehaviour
 	
 	public void Add(string prettyName)
 	{
-		m_names.Add(prettyName);
+		m_count++;
 		m_name = prettyName;
 	}
 	
 	public void Remove()
 	{
-		if (m_names.Count == 0)
+		if (m_count == 0)
 			return;
 		
-		m_names.RemoveAt(m_names.Count - 1);
-		if (m_names.Count == 0)
+		m_count--;
+		if (m_count == 0)
 			m_justEmptied = true;
 	}
 	
 	public void Clear()
 	{
-		m_names.Clear();
+		m_count = 0;
 		m_justEmptied = false;
 	}
 	
@@ -50,8 +49,8 @@ public class HiddenObjectLabel : MonoBehaviour
 	public bool UpdateName()
 	{
 		string text = LocalText.Get(m_name);
-		if (m_names.Count > 1)
-			text += " (" + m_names.Count + ")";
+		if (m_count > 1)
+			text += " (" + m_count + ")";
 		GetComponentInChildren<TextMesh>().text = text;
 		
 		bool emptied = m_justEmptied;
