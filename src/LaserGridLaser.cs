@@ -46,7 +46,7 @@ public class LaserGridLaser : MonoBehaviour {
         // Random brightness each frame gives a flicker.
         Color color = Color.white * Random.Range(0.9f, 1.0f);
         m_lr.SetColors(color, color);
-        m_endcapA.renderer.material.SetColor("_TintColor", color * 0.5f);
-        m_endcapB.renderer.material.SetColor("_TintColor", color * 0.5f);
+        m_endcapMaterialA.SetColor("_TintColor", color * 0.5f);
+        m_endcapMaterialB.SetColor("_TintColor", color * 0.5f);
     }
 }
