@@ -345,7 +345,7 @@ public static class FirstScene
 
 	// ---- helpers ----
 
-	static TextAsset Shipped(string fileName)
+	public static TextAsset Shipped(string fileName)
 	{
 		return new TextAsset(Path.GetFileNameWithoutExtension(fileName), File.ReadAllText(Path.Combine(Application.dataPath, "TextAssets", fileName)));
 	}

@@ -101,7 +101,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>A shipped text asset (under src/Assets/TextAssets).</summary>
 	protected static TextAsset Shipped(string fileName)
 	{
-		return new TextAsset(Path.GetFileNameWithoutExtension(fileName), File.ReadAllText(Path.Combine(Application.dataPath, "TextAssets", fileName)));
+		return FirstScene.Shipped(fileName);
 	}
 
 	/// <summary>Declares the shipped state variables and the given extra lines ("bool name", "int name 3").</summary>
