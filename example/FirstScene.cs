@@ -20,7 +20,7 @@ public static class FirstScene
 	{
 		RegisterPrefabs();
 		Player.RegisterScene(TitleScene, BuildTitle);
-		Player.RegisterScene(StartScene, () => BuildNode(new AudioClip("Ascent music", 90f), new AudioClip("Ascent wind", 30f)));
+		Player.RegisterScene(StartScene, () => Scene(new AudioClip("Ascent music", 90f), new AudioClip("Ascent wind", 30f)));
 		Player.RegisterScene(FullVersionUpgrade.PayWallSceneName, BuildPayWall);
 		Player.RegisterScene(CreditsScene, BuildCredits);
 		Player.Load(BuildTitle);
@@ -69,12 +69,6 @@ public static class FirstScene
 		wall.m_rects.statusTextRect = new Rect(30, 500, 963, 60);
 		wall.m_guiSkin = ScriptableObject.CreateInstance<GUISkin>();
 		wall.m_errorLabelStyle = "label";
-	}
-
-	/// <summary>A game node with its music and ambience and nothing more.</summary>
-	static void BuildNode(AudioClip music, AudioClip ambience)
-	{
-		Scene(music, ambience);
 	}
 
 	/// <summary>What every node's scene has: the camera, the input and the node.</summary>
