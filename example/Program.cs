@@ -26,14 +26,13 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			bool more = Command(line);
+			Command(line);
 			Show();
-			if (!more) break;
 		}
 	}
 
-	/// <summary>Queues the command's input and runs the frames it takes; false on quit.</summary>
-	static bool Command(string line)
+	/// <summary>Queues the command's input and runs the frames it takes.</summary>
+	static void Command(string line)
 	{
 		int space = line.IndexOf(' ');
 		string verb = space < 0 ? line : line.Substring(0, space);
@@ -51,18 +50,17 @@ public static class Program
 				case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
 				case "slide": Player.Slide(int.Parse(args[0], CultureInfo.InvariantCulture), Number(args[1])); break;
 				case "wait": seconds = Number(rest); break;
-				case "quit": Application.Quit(); Player.Step(); return false;
-				case "help": Console.WriteLine(Help); return true;
-				default: Console.WriteLine("unknown command; type help"); return true;
+				case "quit": Application.Quit(); return;
+				case "help": Console.WriteLine(Help); return;
+				default: Console.WriteLine("unknown command; type help"); return;
 			}
 		}
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException)
 		{
 			Console.WriteLine("bad command: " + e.Message + "; type help");
-			return true;
+			return;
 		}
 		Player.Run(seconds);
-		return true;
 	}
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
