@@ -43,8 +43,6 @@ namespace JavaClasses
 		// Host call: typed text goes to the open entry, up to the maximum length.
 		public static void Type(string text)
 		{
-			if (!IsOpen)
-				return;
 			s_text += text;
 			if (s_maxLength > 0 && s_text.Length > s_maxLength)
 				s_text = s_text.Substring(0, s_maxLength);
