@@ -89,6 +89,13 @@ public abstract class GameTest : IDisposable
 		Player.Step(2);
 	}
 
+	/// <summary>A GUI button pressed, then a second of frames (the menu's transition).</summary>
+	protected static void Click(string text)
+	{
+		Player.Click(text);
+		Player.Run(1);
+	}
+
 	/// <summary>A drag from one world position to another over a few frames.</summary>
 	protected static void Drag(Vector3 from, Vector3 to)
 	{

@@ -119,14 +119,6 @@ public class PlatformTests : GameTest
 		return server;
 	}
 
-	/// <summary>A GUI button pressed, then the menu's transition.</summary>
-	static void Click(string text)
-	{
-		Player.Click(text);
-		Player.Run(1);
-	}
-
-
 	/// <summary>The start (FirstScene) with a profile, what the test adds to the title scene, then a second of frames.</summary>
 	static void Title(System.Action extra)
 	{

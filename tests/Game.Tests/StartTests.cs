@@ -253,12 +253,6 @@ public class StartTests : GameTest
 		Player.Run(1f);
 	}
 
-	static void Click(string text)
-	{
-		Player.Click(text);
-		Player.Run(1f);
-	}
-
 	static Material Fader()
 	{
 		return GameObject.Find("Engine(Clone)/Fullscreen Fader").GetComponent<MeshRenderer>().material;
