@@ -194,15 +194,4 @@ public class AudioTests : GameTest
 	{
 		new GameObject("SceneLoader", typeof(SceneLoader), typeof(FullscreenFader), typeof(SkippableLockout), typeof(DontDestroyOnLoad)).layer = Layer.NON_INTERACTIVE;
 	}
-
-	static AudioSource[] Sources()
-	{
-		GameObject manager = GameObject.Find("AudioManager");
-		return manager ? manager.GetComponents<AudioSource>() : new AudioSource[0];
-	}
-
-	static AudioSource Playing(AudioClip clip)
-	{
-		return Sources().FirstOrDefault(s => s.clip == clip && s.isPlaying);
-	}
 }

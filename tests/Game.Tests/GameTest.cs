@@ -96,6 +96,19 @@ public abstract class GameTest : IDisposable
 		Player.Run(1);
 	}
 
+	/// <summary>The audio manager's sources (none before it is made).</summary>
+	protected static AudioSource[] Sources()
+	{
+		GameObject manager = GameObject.Find("AudioManager");
+		return manager ? manager.GetComponents<AudioSource>() : new AudioSource[0];
+	}
+
+	/// <summary>The first source playing the clip, or null.</summary>
+	protected static AudioSource Playing(AudioClip clip)
+	{
+		return Array.Find(Sources(), s => s.clip == clip && s.isPlaying);
+	}
+
 	/// <summary>A drag from one world position to another over a few frames.</summary>
 	protected static void Drag(Vector3 from, Vector3 to)
 	{

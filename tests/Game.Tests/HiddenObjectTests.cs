@@ -322,11 +322,6 @@ public class HiddenObjectTests : GameTest
 		return new ItemParadePair { item = item, largeSprite = MakeFrame("Large " + item.name, 100, 100) };
 	}
 
-	static bool Playing(AudioClip clip)
-	{
-		return GameObject.Find("AudioManager").GetComponents<AudioSource>().Any(s => s.clip == clip && s.isPlaying);
-	}
-
 	static HiddenObject Findable(string name, Vector3 at)
 	{
 		GameObject go = MakeBox(name, at, 40);
