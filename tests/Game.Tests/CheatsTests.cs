@@ -138,8 +138,8 @@ public class CheatsTests : GameTest
 			new GameObject("Fanfare", typeof(CompletionFanfare));
 			HiddenObjectScene scene = WithClip(new GameObject("Scene")).AddComponent<HiddenObjectScene>();
 			scene.m_hidingAnimation = scene.animation;
-			scene.m_normalLabelList = LabelList();
-			scene.m_smallScreenLabelList = LabelList();
+			scene.m_normalLabelList = HiddenObjectTests.Labels(1);
+			scene.m_smallScreenLabelList = HiddenObjectTests.Labels(1);
 			scene.m_smallScreenBacking = new GameObject("Backing").AddComponent<HOListTouchScroller>();
 			scene.m_requiredObjects = new HiddenObject[0];
 			for (int i = 0; i < 10; i++)
@@ -206,16 +206,6 @@ public class CheatsTests : GameTest
 	{
 		go.AddComponent<Animation>().clip = new AnimationClip();
 		return go;
-	}
-
-	/// <summary>A find list of one label, with its text and strikeout.</summary>
-	static HiddenObjectLabelList LabelList()
-	{
-		HiddenObjectLabelList list = new GameObject("List").AddComponent<HiddenObjectLabelList>();
-		list.m_labels = new[] { new GameObject("Label").AddComponent<HiddenObjectLabel>() };
-		new GameObject("Text", typeof(TextMesh)).transform.parent = list.m_labels[0].transform;
-		list.m_strikeouts = new[] { new GameObject("Strike", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<Sprite>() };
-		return list;
 	}
 
 	/// <summary>Each key in its own frame.</summary>

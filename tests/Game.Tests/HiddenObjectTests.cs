@@ -332,7 +332,7 @@ public class HiddenObjectTests : GameTest
 	}
 
 	/// <summary>A find list of empty labels, each with its text and its strikeout.</summary>
-	static HiddenObjectLabelList Labels(int count)
+	internal static HiddenObjectLabelList Labels(int count)
 	{
 		HiddenObjectLabelList list = new GameObject("List").AddComponent<HiddenObjectLabelList>();
 		list.m_labels = new HiddenObjectLabel[count];
