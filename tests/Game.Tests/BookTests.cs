@@ -154,11 +154,7 @@ public class BookTests : BookSceneTest
 	[Fact]
 	public void MapShowsAreasPlayerAndHintMarkersAndHoverNames()
 	{
-		BuildBook();
-		foreach (string v in new[] { "maus_1_hasBook", "seen_maus", "done_maus" }) StateManager.Set(v, true);
-		StateManager.Set("profile_currentLocation", "maus_3");
-		HintStatus.Fullness = 1f;
-		Tap(HintButtonAt);
+		HintAtMaus3();
 		Assert.Equal(BookTab.MAP, Book.CurrentTab);
 
 		Assert.Same(m_areaDone, m_areas[0].GetComponent<Sprite>().GetSpriteUV());
@@ -288,6 +284,16 @@ public abstract class BookSceneTest : GameTest
 		// The player's profile, loaded after the game-init objects as Node does: the book hides.
 		ProfileManager.SetCurrentProfile(ProfileManager.CreateProfile("Ann"));
 		Player.Step();
+	}
+
+	/// <summary>The book built, the Mausoleum seen and done, the player at maus_3 and a full hint tapped.</summary>
+	protected void HintAtMaus3()
+	{
+		BuildBook();
+		foreach (string v in new[] { "maus_1_hasBook", "seen_maus", "done_maus" }) StateManager.Set(v, true);
+		StateManager.Set("profile_currentLocation", "maus_3");
+		HintStatus.Fullness = 1f;
+		Tap(HintButtonAt);
 	}
 
 	void BuildHud()

@@ -249,11 +249,7 @@ public class LocationTests : BookSceneTest
 	[Fact]
 	public void EndGameResetterClosesTheBookAndForgetsTheLastHint()
 	{
-		BuildBook();
-		foreach (string v in new[] { "maus_1_hasBook", "seen_maus", "done_maus" }) StateManager.Set(v, true);
-		StateManager.Set("profile_currentLocation", "maus_3");
-		HintStatus.Fullness = 1f;
-		Tap(HintButtonAt);
+		HintAtMaus3();
 		Assert.True(Book.Open);
 		Assert.NotNull(Book.CurrentChallenge);
 
