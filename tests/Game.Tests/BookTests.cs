@@ -271,12 +271,7 @@ public abstract class BookSceneTest : GameTest
 			MakeLocalText(LocalizationMode.Development);
 			new GameObject("Lockout", typeof(SkippableLockout));
 			new GameObject("BackButton", typeof(Sprite), typeof(BackButton));
-			Subtitles subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
-			subtitles.m_characters = new SubtitleCharacter[0];
-			subtitles.m_subtitleBacking = new GameObject("Backing", typeof(MeshRenderer));
-			subtitles.guiskin = ScriptableObject.CreateInstance<GUISkin>();
-			subtitles.m_styleInSkin = "label";
-			subtitles.m_subtitleTransitionTime = 0.1f;
+			MakeSubtitles();
 			BuildHud();
 			BuildBookObjects();
 			if (more != null) more();

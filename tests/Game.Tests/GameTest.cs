@@ -139,6 +139,18 @@ public abstract class GameTest : IDisposable
 		return text;
 	}
 
+	/// <summary>The subtitles of the game-init objects, with the given speakers, a backing and a 0.1 s transition.</summary>
+	protected static Subtitles MakeSubtitles(params SubtitleCharacter[] characters)
+	{
+		Subtitles subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
+		subtitles.m_characters = characters;
+		subtitles.m_subtitleBacking = new GameObject("Backing", typeof(MeshRenderer));
+		subtitles.guiskin = ScriptableObject.CreateInstance<GUISkin>();
+		subtitles.m_styleInSkin = "label";
+		subtitles.m_subtitleTransitionTime = 0.1f;
+		return subtitles;
+	}
+
 	/// <summary>A sprite frame of the given pixel size on an atlas with a material for each blend mode.</summary>
 	protected static SpriteUV MakeFrame(string name, float width, float height)
 	{

@@ -25,12 +25,7 @@ public class LocalisationTests : GameTest
 			Text(LocalizationMode.Development);
 			Object.Instantiate(Player.Prefab(() => new GameObject(" Summary Display", typeof(MeshCollider))));
 			PopupMessageDisplay popups = PopupDisplay();
-			Subtitles subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
-			subtitles.m_subtitleBacking = new GameObject("Backing", typeof(MeshRenderer));
-			subtitles.m_characters = new SubtitleCharacter[0];
-			subtitles.guiskin = ScriptableObject.CreateInstance<GUISkin>();
-			subtitles.m_styleInSkin = "subtitle";
-			subtitles.m_subtitleTransitionTime = 0.1f;
+			MakeSubtitles();
 			label = new GameObject("Label").AddComponent<HiddenObjectLabel>();
 			new GameObject("Text", typeof(TextMesh)).transform.parent = label.transform;
 

@@ -14,12 +14,7 @@ public class SubtitleTests : BookSceneTest
 			MakeCamera();
 			new GameObject("Input", typeof(HybridInput));
 			MakeLocalText(LocalizationMode.Development);
-			m_subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
-			m_subtitles.m_characters = new[] { new SubtitleCharacter { characterName = "Jacob", subtitleColour = Color.red, isJacob = true } };
-			m_subtitles.m_subtitleBacking = new GameObject("Backing", typeof(MeshRenderer));
-			m_subtitles.guiskin = ScriptableObject.CreateInstance<GUISkin>();
-			m_subtitles.m_styleInSkin = "label";
-			m_subtitles.m_subtitleTransitionTime = 0.1f;
+			m_subtitles = MakeSubtitles(new SubtitleCharacter { characterName = "Jacob", subtitleColour = Color.red, isJacob = true });
 			m_jacob = new GameObject("BookJacob", typeof(SpriteAnimation)).GetComponent<SpriteAnimation>();
 			m_jacob.m_sequence = Sequence("jacob", 4);
 			m_jacob.m_loop = true;
