@@ -444,28 +444,6 @@ public abstract class BookSceneTest : GameTest
 		});
 	}
 
-	protected static T MakePopup<T>() where T : PopupMessageDisplay
-	{
-		GameObject go = MakeBox("Popup", new Vector3(0, 0, -8), 2000);
-		T popup = go.AddComponent<T>();
-		popup.text = Child<OnGUITextImage>("Text", go);
-		popup.m_backdropSprite = Child<Sprite>("Backdrop", go);
-		popup.m_backdropSpriteUV = MakeFrame("backdrop", 600, 400);
-		popup.m_continueSprite = Child<Sprite>("Continue", go);
-		popup.m_continueSpriteUV = MakeFrame("continue", 100, 40);
-		popup.m_emitters = new[] { Child<ParticleEmitter>("Sparkles", go) };
-		SummaryDisplay summary = popup as SummaryDisplay;
-		if (summary != null) summary.m_continueText = Child<OnGUITextImage>("ContinueText", go);
-		return popup;
-	}
-
-	protected static T Child<T>(string name, GameObject parent) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-	}
-
 	protected static SpriteSequence Sequence(string name, int frames)
 	{
 		SpriteSequence sequence = ScriptableObject.CreateInstance<SpriteSequence>();

@@ -24,7 +24,7 @@ public class LocalisationTests : GameTest
 		{
 			Text(LocalizationMode.Development);
 			Object.Instantiate(Player.Prefab(() => new GameObject(" Summary Display", typeof(MeshCollider))));
-			PopupMessageDisplay popups = PopupDisplay();
+			MakePopup<PopupMessageDisplay>();
 			MakeSubtitles();
 			label = new GameObject("Label").AddComponent<HiddenObjectLabel>();
 			new GameObject("Text", typeof(TextMesh)).transform.parent = label.transform;
@@ -145,22 +145,5 @@ public class LocalisationTests : GameTest
 	static void Dictionary(string language, params string[] values)
 	{
 		File.WriteAllLines(Path.Combine(Application.dataPath, "TextAssets", language + " Dictionary.txt"), values);
-	}
-
-	/// <summary>The popup display of the in-game GUI: its text, backdrop and continue sprites.</summary>
-	static PopupMessageDisplay PopupDisplay()
-	{
-		GameObject go = new GameObject("Popup");
-		OnGUITextImage text = go.AddComponent<OnGUITextImage>();
-		Sprite backdrop = new GameObject("Backdrop", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<Sprite>();
-		Sprite next = new GameObject("Continue", typeof(MeshFilter), typeof(MeshRenderer)).AddComponent<Sprite>();
-		PopupMessageDisplay display = go.AddComponent<PopupMessageDisplay>();
-		display.text = text;
-		display.m_backdropSprite = backdrop;
-		display.m_backdropSpriteUV = MakeFrame("backdrop", 64, 64);
-		display.m_continueSprite = next;
-		display.m_continueSpriteUV = MakeFrame("continue", 16, 16);
-		display.m_emitters = new ParticleEmitter[0];
-		return display;
 	}
 }
