@@ -80,18 +80,14 @@ public class InputTests : GameTest
 		Zoomup zoomup = null;
 		Player.Load(() =>
 		{
-			zoomup = new GameObject("Zoomup", typeof(Camera)).AddComponent<Zoomup>();
-			zoomup.m_origin = zoomup.transform;
-			zoomup.m_root = new GameObject("Panel").transform;
-			zoomup.m_blocker = new GameObject("Blocker");
-			zoomup.m_frame = new GameObject("Frame", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			Transform root;
+			zoomup = MakeZoomup(out root);
 		});
 		target.gameObject.layer = 8;
 		Tap(target.transform.position);
 		Assert.Empty(target.Got);
 
-		zoomup.Open();
-		Player.Run(zoomup.m_zoomTime + 0.1f);
+		OpenZoomup(zoomup);
 		Tap(target.transform.position);
 		Assert.Equal(2, target.Got.Count);
 	}
